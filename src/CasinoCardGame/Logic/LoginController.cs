@@ -1,0 +1,36 @@
+using CasinoCardGame.View.Gui.Windows;
+using UnityEngine;
+using UnityLibrary.Additions;
+
+namespace CasinoCardGame.Logic
+{
+    public sealed class LoginController : MonoBehaviour
+    {
+        public static readonly string NICK_KEY = "nicknameKey";
+        [SerializeField] private LoginWindow loginWindow;
+
+        /// <summary>
+        /// Each call adds another NicknameCreated handler, so repeated calls save and send the name
+        /// once per call.
+        /// </summary>
+        public void ChangeNickname()
+        {
+            var lobby = UnityLibrary.Services.Container.Get<GameLobby>();
+
+            if (lobby == null || loginWindow == null)
+            {
+                return;
+            }
+
+            loginWindow.NicknameCreated += name =>
+                {
+                    // The nickname is saved locally first, so it is still the fallback display
+                    // name after a restart.
+                    PlayerPrefs.SetString(NICK_KEY, name);
+                    lobby.SendNickname(name);
+                    loginWindow.Hide();
+                };
+            loginWindow.Show();
+        }
+    }
+}
