@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using UnityLibrary.Extensions;
+using ValviLix.UnityTimers;
 
 namespace UnityLibrary.Loaders {
     public sealed class LoadersFactory {

@@ -11,11 +11,12 @@ namespace CasinoCardGame.Logic.Decks
     using UnityLibrary.Extensions;
 
     using UnityLibrary.Additions;
+    using CasinoCardGame.Logic.Pile;
 
     /// <summary>
     /// Implements logic for the user's pile with cards.
     /// </summary>
-    public sealed class Pile
+    public sealed class Pile : IPile
     {
         /// <summary>
         /// Score change event.
@@ -97,6 +98,71 @@ namespace CasinoCardGame.Logic.Decks
                 {
                     Score++;
                 }
+
+                EventSender.SendEvent(CardsChanged);
+            }
+        }
+
+        /// <summary>
+        /// Cards change event.
+        /// </summary>
+        public event Action CardsChanged = () => { };
+
+        /// <summary>
+        /// Cards with which the table was cleaned.
+        /// </summary>
+        private readonly List<ICard> cleanCards = new List<ICard>();
+
+        /// <summary>
+        /// Gets cards with which the table was cleaned.
+        /// </summary>
+        public IEnumerable<ICard> CleanCards
+        {
+            get
+            {
+                return cleanCards;
+            }
+        }
+
+        /// <summary>
+        /// Clears the cards for a new round; the score is kept.
+        /// </summary>
+        public void ClearCards()
+        {
+            cards.Clear();
+            cleanCards.Clear();
+            EventSender.SendEvent(CardsChanged);
+        }
+
+        /// <summary>
+        /// Records a cleaning of the table with the card.
+        /// </summary>
+        /// 
+        /// <param name="card"> Card, which cleaned the table. </param>
+        public void TableCleaning(ICard card)
+        {
+            AddCleanCard(card);
+        }
+
+        /// <summary>
+        /// Adds one point for each cleaning of the table at round end.
+        /// </summary>
+        public void RoundOver()
+        {
+            Score += cleanCards.Count;
+        }
+
+        /// <summary>
+        /// Adds the card to the clean cards, once.
+        /// </summary>
+        /// 
+        /// <param name="card"> Card, which cleaned the table. </param>
+        public void AddCleanCard(ICard card)
+        {
+            if (!cleanCards.Contains(card))
+            {
+                cleanCards.Add(card);
+                EventSender.SendEvent(CardsChanged);
             }
         }
 

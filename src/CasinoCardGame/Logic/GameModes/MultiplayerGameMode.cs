@@ -22,7 +22,6 @@ using UnityLibrary.Additions;
 using UnityLibrary.Extensions;
 using UnityLibrary.Services;
 using UnityLibrary.View;
-using UnityLibrary.View.Transitions;
 
 namespace CasinoCardGame.Logic.GameModes
 {
@@ -68,7 +67,7 @@ namespace CasinoCardGame.Logic.GameModes
 
         #region ctor
 
-        public MultiplayerGameMode(IGamePlayerProfile player, Connection connection, int botsCount)
+        public MultiplayerGameMode(IGamePlayerProfile player, Connection connection, int botsCount = 0)
         {
             this.player = player;
             this.connection = connection;
@@ -586,7 +585,7 @@ namespace CasinoCardGame.Logic.GameModes
 
                 GameOverResults result =
                     data.Win ?
-                        GameOverResults.Victory : GameOverResults.Lose;
+                        GameOverResults.Win : GameOverResults.Lose;
 
                 PhraseId phraseId = PhraseId.None;
                 

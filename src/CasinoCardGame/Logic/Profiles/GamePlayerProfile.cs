@@ -17,7 +17,7 @@ namespace CasinoCardGame.Logic.Profiles
         private readonly string id = string.Empty;
         private readonly string name = "Unnamed";
         private readonly IHand hand = new Hand();
-        private readonly IPile pile = new PlayerPile();
+        private readonly IPile pile = new Decks.Pile();
         /// <summary>
         /// Defaults to "Guest" until it is set through the interface.
         /// </summary>

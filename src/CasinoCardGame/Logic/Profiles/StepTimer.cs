@@ -21,7 +21,7 @@ namespace CasinoCardGame.Logic.Profiles
             StopTimer();
         }
 
-        private readonly UnityTimers.Timer timer = new UnityTimers.Timer();
+        private readonly ValviLix.UnityTimers.Timer timer = new ValviLix.UnityTimers.Timer();
 
         Type IViewerTarget.TargetType
         {

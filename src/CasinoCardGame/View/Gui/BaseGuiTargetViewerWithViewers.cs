@@ -3,6 +3,7 @@ using CasinoCardGame.Logic.Support;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityLibrary.Extensions;
+using ValviLix.UnityTimers;
 using UnityLibrary.View;
 
 namespace CasinoCardGame.View.Gui {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityLibrary.Extensions;
+using ValviLix.UnityTimers;
 using UnityLibrary.View;
 
 namespace CasinoCardGame.View.Gui {

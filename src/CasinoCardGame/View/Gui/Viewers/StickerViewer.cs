@@ -1,3 +1,4 @@
+using CasinoCardGame.Data;
 using CasinoCardGame.Data.Errors;
 using CasinoCardGame.Data.Records;
 using CasinoCardGame.Data.Tables;

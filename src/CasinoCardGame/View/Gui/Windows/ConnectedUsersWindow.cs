@@ -10,7 +10,6 @@ using UnityLibrary.Services;
 using System;
 using UnityLibrary.Additions;
 using CasinoCardGame.Data;
-using CasinoCardGameServer.Data;
 using UnityLibrary.Social.Facebook;
 using UnityLibrary.View;
 using UnityLibrary.Social;
