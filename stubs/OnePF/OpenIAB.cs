@@ -25,6 +25,7 @@ namespace OnePF
         {
             PurchasesPay = false;
             Requested.Clear();
+            OpenIABEventManager.Clear();
         }
     }
 
@@ -87,6 +88,19 @@ namespace OnePF
         public static event Action<Purchase> consumePurchaseSucceededEvent;
         public static event Action<string> consumePurchaseFailedEvent;
 #pragma warning restore 0067
+
+        /// <summary>
+        /// Drops every listener, as a new process starts with none.
+        /// </summary>
+        internal static void Clear()
+        {
+            billingSupportedEvent = null;
+            billingNotSupportedEvent = null;
+            purchaseSucceededEvent = null;
+            purchaseFailedEvent = null;
+            consumePurchaseSucceededEvent = null;
+            consumePurchaseFailedEvent = null;
+        }
 
         internal static void BillingSupported()
         {
