@@ -53,6 +53,7 @@ public class InvitableFriendsCommand : BaseServerCommand {
         InvitablesUsers(_users => {
             // Friends with a PlayerPrefs key of their id plus "_invited" are dropped.
             _users = _users.Where(p => (PlayerPrefs.HasKey(p["id"].Value + "_invited") == false)).ToList();
+            Container.Get<FacebookFriendsManager>().InvitableFriendsJSON = _users;
             Debug.LogError("Invite received" + _users.Count);
             requestedCount = 0;
             // Always reports success, even when the filtered list is empty.

@@ -75,6 +75,7 @@ namespace CasinoCardGameServer.Serialization {
                     var player = new Dictionary<string, object>();
 					player.Add(PLAYER_ID_KEY, teams.Players.ElementAtOrDefault(i).PlayerId);
 					player.Add(PLAYER_NAME_KEY, teams.Players.ElementAtOrDefault(i).PlayerName);
+					player.Add(PLAYER_NICKNAME_KEY, teams.Players.ElementAtOrDefault(i).PlayerNickname);
 					player.Add(TEAM_NUMBER_KEY, teams.Players.ElementAtOrDefault(i).TeamNumber);
 					player.Add (USER_ICON_KEY, teams.Players.ElementAtOrDefault (i).PlayerIcon);
 
