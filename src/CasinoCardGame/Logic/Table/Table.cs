@@ -98,11 +98,12 @@ namespace CasinoCardGame.Logic.Table
         }
 
         /// <summary>
-        /// Checks whether the cell belongs to the team.
+        /// Checks whether the cell is the team's to use: a plain card is anyone's, a build belongs
+        /// to the team which made it.
         /// </summary>
         public bool IsMine(ICell cell, string teamName)
         {
-            return cell != null && cell.TeamOwner == teamName;
+            return cell != null && (cell.TeamOwner == teamName || !cell.SingleBuild && !cell.MultipleBuild);
         }
 
         /// <summary>
