@@ -22,11 +22,11 @@ namespace CasinoCardGame.Tests
         public void SeatOneTrailsAndTheThreeComputerSeatsMoveInTurn()
         {
             Assert.True(Launcher.Launch());
-            PracticeTests.Click("Canvas/MainMenu/AIButton");
+            Click("Canvas/MainMenu/AIButton");
             var line = Screen.Look().First(l => l.StartsWith("Canvas/Player/Hand/")
                 && !l.Contains("<Ace") && !l.Contains("<Two") && !l.Contains("<Ten"));
-            PracticeTests.Click(line.Substring(0, line.IndexOf(" <")));
-            PracticeTests.Click("Canvas/Moves/TrailButton");
+            Click(line.Substring(0, line.IndexOf(" <")));
+            Click("Canvas/Moves/TrailButton");
             Assert.Equal(1, Moved());
 
             // While the computer plays, seat 1's cards cannot be chosen and its timer is hidden.
@@ -40,7 +40,7 @@ namespace CasinoCardGame.Tests
             }
 
             Assert.Equal("Player 1", Screen.TextOf("Canvas/Player/Name"));
-            PracticeTests.Click("Canvas/Player/Hand/Card(Clone)");
+            Click("Canvas/Player/Hand/Card(Clone)");
             Assert.True(Screen.Shown("Canvas/Player/Timer"));
             Assert.Contains(Screen.Look(), l => l.StartsWith("Canvas/Player/Hand/Card(Clone) <") && l.Contains(" green>"));
         }

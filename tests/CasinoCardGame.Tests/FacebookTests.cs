@@ -54,12 +54,6 @@ namespace CasinoCardGame.Tests
             return "simple" + PlayerPrefs.GetString("GuestUsername");
         }
 
-        private static void Click(string path, float seconds = 1f)
-        {
-            Assert.Null(Screen.Click(path));
-            Engine.RunFor(seconds);
-        }
-
         /// <summary>
         /// The names on the listed friend rows.
         /// </summary>
@@ -67,22 +61,6 @@ namespace CasinoCardGame.Tests
         {
             return Screen.Look().Where(l => l.StartsWith(Friends + "Content/") && l.Contains("/Name \""))
                 .Select(l => l.Substring(l.IndexOf('"')).Trim('"')).ToList();
-        }
-
-        private static string Logged(Action action)
-        {
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
         }
 
         [Fact]

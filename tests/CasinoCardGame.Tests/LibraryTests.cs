@@ -24,22 +24,6 @@ namespace CasinoCardGame.Tests
     /// </summary>
     public sealed class LibraryTests : GameTest
     {
-        private static string Logged(Action action)
-        {
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
-        }
-
         private static T RoundTrip<T>(object data) where T : class
         {
             return MultiplayerSerializer.Deserialize<T>(MultiplayerSerializer.Serialize(data));

@@ -122,15 +122,6 @@ namespace CasinoCardGame.Tests
             return Screen.Look().Where(l => l.StartsWith(Rows) && l.Contains("/Name ")).Select(l => l.Substring(l.IndexOf('"')).Trim('"'));
         }
 
-        private static void Click(params string[] paths)
-        {
-            foreach (var path in paths)
-            {
-                Assert.Null(Screen.Click(path));
-                Engine.RunFor(1f);
-            }
-        }
-
         /// <summary>
         /// The values of the last message of that type the client sent to that room, or null.
         /// </summary>

@@ -19,12 +19,6 @@ namespace CasinoCardGame.Tests
             Assert.True(Launcher.Launch());
         }
 
-        private static void Click(string path)
-        {
-            Assert.Null(Screen.Click(path));
-            Engine.RunFor(1f);
-        }
-
         private static string[] SentNicknames()
         {
             return DevServer.Sent.Where(s => s.RoomId == "Lobby" && s.Message.Type == "RefreshUserData").Select(s => s.Message.GetString(0)).ToArray();

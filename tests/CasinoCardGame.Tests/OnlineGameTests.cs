@@ -210,15 +210,6 @@ namespace CasinoCardGame.Tests
             Engine.RunFor(0.5f);
         }
 
-        private static void Click(params string[] paths)
-        {
-            foreach (var path in paths)
-            {
-                Assert.Null(Screen.Click(path));
-                Engine.RunFor(1f);
-            }
-        }
-
         /// <summary>
         /// The values of the last message of that type the client sent, or null.
         /// </summary>

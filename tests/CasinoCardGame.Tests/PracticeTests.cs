@@ -297,12 +297,6 @@ namespace CasinoCardGame.Tests
             return Screen.Look().Count(l => l.StartsWith(prefix) && l.Contains("Card(Clone)"));
         }
 
-        internal static void Click(string path)
-        {
-            Assert.Null(Screen.Click(path));
-            Engine.RunFor(1f);
-        }
-
         private void Begin(params int[][] hands)
         {
             table = Begin(new PracticeGameMode(seats));

@@ -23,28 +23,6 @@ namespace CasinoCardGame.Tests
             Assert.True(Launcher.Launch());
         }
 
-        private static string Logged(Action act)
-        {
-            var old = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                act();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return log.ToString();
-        }
-
-        private static void Click(string path)
-        {
-            Assert.Null(Screen.Click(path));
-            Engine.RunFor(1f);
-        }
-
         private static int ServerPoints()
         {
             return DevServer.GetInt("PlayerObjects", Container.Get<IPlayerProfile>().Id, "Points");
