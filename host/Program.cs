@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using PlayerIOClient;
 using UnityEngine;
 
 namespace Host
@@ -8,6 +10,7 @@ namespace Host
     /// Starts the game and reads one command a line from standard input, running one virtual
     /// second of frames after each command that acts:
     ///   look | click PATH | type PATH TEXT | key NAME | gui LABEL | wait SECONDS | quit
+    ///   server [ROOM TYPE ARG...]  (plays the stand-in server's part; see Server below)
     /// End of input quits, as does the game's own Application.Quit.
     /// </summary>
     public static class Program
@@ -30,6 +33,18 @@ namespace Host
                     case "look":
                         Screen.Look().ForEach(Console.WriteLine);
                         continue;
+                    case "server":
+                        if (rest.Length == 0)
+                        {
+                            ShowServer();
+                            continue;
+                        }
+                        string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        if (words.Length < 2 || DevServer.Deliver(words[0], words[1], Arguments(words)) == 0)
+                        {
+                            error = "server ROOM TYPE ARG...: no open room " + words[0];
+                        }
+                        break;
                     case "quit":
                         Application.Quit();
                         Engine.Frame();
@@ -80,6 +95,31 @@ namespace Host
                 Application.Quit();
                 Engine.Frame();
             }
+        }
+
+        private static int sentShown;
+
+        /// <summary>
+        /// `server` alone: the stand-in server's open rooms, then what the game sent since the
+        /// last look, so a person can answer in the server's place.
+        /// </summary>
+        private static void ShowServer()
+        {
+            foreach (var room in DevServer.Rooms)
+            {
+                Console.WriteLine("room {0} ({1}): {2}", room.Id, room.Type, string.Join(" ", room.UserIds));
+            }
+            DevServer.Sent.Skip(sentShown).ToList().ForEach(sent => Console.WriteLine("sent " + sent));
+            sentShown = DevServer.Sent.Count;
+        }
+
+        /// <summary>
+        /// The message's values: whole numbers as ints, the rest as text.
+        /// </summary>
+        private static object[] Arguments(string[] words)
+        {
+            int number;
+            return words.Skip(2).Select(word => int.TryParse(word, out number) ? number : (object)word).ToArray();
         }
     }
 }
