@@ -81,13 +81,13 @@ namespace OnePF
     public static class OpenIABEventManager
     {
         public static event Action billingSupportedEvent;
-#pragma warning disable 0067 // raised by no path here: billing is always supported and consuming always succeeds
+#pragma warning disable 0067, 0414 // raised by no path here: billing is always supported and consuming always succeeds
         public static event Action<string> billingNotSupportedEvent;
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<int, string> purchaseFailedEvent;
         public static event Action<Purchase> consumePurchaseSucceededEvent;
         public static event Action<string> consumePurchaseFailedEvent;
-#pragma warning restore 0067
+#pragma warning restore 0067, 0414
 
         /// <summary>
         /// Drops every listener, as a new process starts with none.
