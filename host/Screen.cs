@@ -70,14 +70,6 @@ namespace Host
         }
 
         /// <summary>
-        /// The path that addresses the object.
-        /// </summary>
-        public static string PathOf(GameObject go)
-        {
-            return Paths().Where(p => p.Key == go).Select(p => p.Value).FirstOrDefault();
-        }
-
-        /// <summary>
         /// Clicks the button at the path: invokes its onClick when it is shown, enabled and
         /// interactable. Returns null when clicked, else why not. Run frames afterwards.
         /// </summary>

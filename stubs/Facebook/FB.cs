@@ -11,9 +11,7 @@ namespace Facebook
 {
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     /// <summary>
@@ -58,10 +56,7 @@ namespace Facebook
 
         public sealed class AppRequestRecord
         {
-            public string Message;
             public string[] To;
-            public string Data;
-            public string Title;
         }
     }
 }
@@ -148,8 +143,7 @@ public static class FB
             var me = Facebook.MiniJSON.Json.Deserialize(FacebookStandIn.GraphAnswer("me")) as Dictionary<string, object>;
             object id;
             UserId = me != null && me.TryGetValue("id", out id) ? Convert.ToString(id) : string.Empty;
-            AccessToken = "stand-in-access-token";
-            result = new FBResult("{\"user_id\":\"" + UserId + "\",\"access_token\":\"" + AccessToken + "\"}");
+            result = new FBResult("{\"user_id\":\"" + UserId + "\"}");
         }
         Engine.Post(() => callback?.Invoke(result));
     }
@@ -162,16 +156,11 @@ public static class FB
     }
 
     /// <summary>
-    /// A Graph call answered from the Graph file. A path it does not hold answers with an error, except
-    /// that a POST there (a write) answers {"success":true}.
+    /// A Graph call answered from the Graph file. A path it does not hold answers with an error.
     /// </summary>
-    public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+    public static void API(string query, HttpMethod method, FacebookDelegate callback)
     {
         var answer = IsLoggedIn ? FacebookStandIn.GraphAnswer(query) : null;
-        if (answer == null && IsLoggedIn && method == HttpMethod.POST)
-        {
-            answer = "{\"success\":true}";
-        }
         var error = !IsLoggedIn ? "Not logged in" : answer == null ? "Unknown Graph path: " + query : null;
         var result = error == null
             ? new FBResult(answer)
@@ -189,7 +178,7 @@ public static class FB
         FBResult result;
         if (IsLoggedIn)
         {
-            FacebookStandIn.AppRequests.Add(new FacebookStandIn.AppRequestRecord { Message = message, To = to ?? new string[0], Data = data, Title = title });
+            FacebookStandIn.AppRequests.Add(new FacebookStandIn.AppRequestRecord { To = to ?? new string[0] });
             result = new FBResult(JsonSerializer.Serialize(new Dictionary<string, object>
             {
                 { "request", FacebookStandIn.AppRequests.Count.ToString() },
@@ -201,28 +190,5 @@ public static class FB
             result = new FBResult("{\"cancelled\":true}", "Not logged in");
         }
         Engine.Post(() => callback?.Invoke(result));
-    }
-
-    /// <summary>
-    /// The feed dialog: answers with a post id.
-    /// </summary>
-    public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "",
-        string picture = "", FacebookDelegate callback = null)
-    {
-        var result = IsLoggedIn ? new FBResult("{\"id\":\"" + UserId + "_1\"}") : new FBResult("{\"cancelled\":true}", "Not logged in");
-        Engine.Post(() => callback?.Invoke(result));
-    }
-
-    public static class Canvas
-    {
-        /// <summary>
-        /// No payments exist here: answers with an error.
-        /// </summary>
-        public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
-            string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate callback = null)
-        {
-            var result = new FBResult("{\"error_code\":1383001,\"error_message\":\"Payments are not available\"}", "Payments are not available");
-            Engine.Post(() => callback?.Invoke(result));
-        }
     }
 }

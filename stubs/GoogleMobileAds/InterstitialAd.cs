@@ -19,19 +19,11 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>
+    /// Only its name is used (the banner client interface); no banner is shown here.
+    /// </summary>
     public sealed class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; private set; }
-
-        public int Height { get; private set; }
     }
 
     public sealed class InterstitialAd

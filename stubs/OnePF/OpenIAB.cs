@@ -31,15 +31,11 @@ namespace OnePF
 
     public enum OptionsVerifyMode
     {
-        VERIFY_EVERYTHING,
-        VERIFY_SKIP,
-        VERIFY_ONLY_KNOWN
+        VERIFY_EVERYTHING
     }
 
     public enum SearchStrategy
     {
-        INSTALLER,
-        BEST_FIT,
         INSTALLER_THEN_BEST_FIT
     }
 
@@ -62,15 +58,12 @@ namespace OnePF
 
     public sealed class Purchase
     {
-        internal Purchase(string sku, string developerPayload)
+        internal Purchase(string sku)
         {
             Sku = sku;
-            DeveloperPayload = developerPayload;
         }
 
         public string Sku { get; private set; }
-
-        public string DeveloperPayload { get; private set; }
 
         public override string ToString()
         {
@@ -81,13 +74,13 @@ namespace OnePF
     public static class OpenIABEventManager
     {
         public static event Action billingSupportedEvent;
-#pragma warning disable 0067, 0414 // raised by no path here: billing is always supported and consuming always succeeds
-        public static event Action<string> billingNotSupportedEvent;
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<int, string> purchaseFailedEvent;
         public static event Action<Purchase> consumePurchaseSucceededEvent;
+#pragma warning disable 0414 // never raised (billing is always supported, consuming always succeeds); only Clear sets them
+        public static event Action<string> billingNotSupportedEvent;
         public static event Action<string> consumePurchaseFailedEvent;
-#pragma warning restore 0067, 0414
+#pragma warning restore 0414
 
         /// <summary>
         /// Drops every listener, as a new process starts with none.
@@ -139,7 +132,7 @@ namespace OnePF
             BillingStandIn.Requested.Add(sku);
             if (BillingStandIn.PurchasesPay)
             {
-                var purchase = new Purchase(sku, developerPayload);
+                var purchase = new Purchase(sku);
                 Engine.Post(() => OpenIABEventManager.PurchaseSucceeded(purchase));
             }
             else

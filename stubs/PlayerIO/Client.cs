@@ -37,12 +37,7 @@ namespace PlayerIOClient
                 DevServer.Later(() => errorCallback?.Invoke(new PlayerIOError("Unable to connect to the Player.IO server")));
                 return;
             }
-            string userId;
-            if (authenticationArguments == null || !authenticationArguments.TryGetValue("userId", out userId) || string.IsNullOrEmpty(userId))
-            {
-                DevServer.Later(() => errorCallback?.Invoke(new PlayerIOError("Missing userId")));
-                return;
-            }
+            var userId = authenticationArguments["userId"];
             DevServer.SignIns.Add(userId);
             var client = new Client(userId);
             DevServer.Later(() => successCallback?.Invoke(client));
@@ -120,8 +115,6 @@ namespace PlayerIOClient
     {
         public string Id { get; internal set; }
 
-        public string RoomType { get; internal set; }
-
         public int OnlineUsers { get; internal set; }
     }
 
@@ -140,10 +133,6 @@ namespace PlayerIOClient
         public void CreateJoinRoom(string roomId, string roomType, bool visible, Dictionary<string, string> roomData,
             Dictionary<string, string> joinData, Callback<Connection> successCallback, Callback<PlayerIOError> errorCallback)
         {
-            if (string.IsNullOrEmpty(roomId))
-            {
-                roomId = Guid.NewGuid().ToString();
-            }
             var room = DevServer.FindRoom(roomId);
             if (room == null)
             {
@@ -159,7 +148,7 @@ namespace PlayerIOClient
             Callback<RoomInfo[]> successCallback, Callback<PlayerIOError> errorCallback)
         {
             var rooms = DevServer.RoomList.Where(r => r.Type == roomType)
-                .Select(r => new RoomInfo { Id = r.Id, RoomType = r.Type, OnlineUsers = r.Connections.Count })
+                .Select(r => new RoomInfo { Id = r.Id, OnlineUsers = r.Connections.Count })
                 .ToArray();
             DevServer.Later(() => successCallback?.Invoke(rooms));
         }

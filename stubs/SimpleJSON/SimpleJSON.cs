@@ -116,11 +116,6 @@ namespace SimpleJSON
             this.items = items;
         }
 
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
         public override JSONNode this[int index]
         {
             get { return index >= 0 && index < items.Count ? items[index] : new JSONNode(); }

@@ -21,7 +21,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-
-        public static float time => (float)Engine.now;
     }
 }

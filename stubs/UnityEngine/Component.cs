@@ -22,8 +22,6 @@ namespace UnityEngine
         public T GetComponent<T>() => go.GetComponent<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
 
     /// <summary>A component that can be enabled and disabled.</summary>

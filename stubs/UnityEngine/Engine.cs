@@ -1,6 +1,5 @@
 // Stand-in for Unity's player loop and scene manager: the control surface the host and tests drive, written for this project.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -53,10 +52,7 @@ namespace UnityEngine
             routines.Clear();
             doomed.Clear();
             scenes.Clear();
-            lock (posted)
-            {
-                posted.Clear();
-            }
+            posted.Clear();
             pressed.Clear();
             nextPressed.Clear();
             QuitRequested = false;
@@ -94,12 +90,8 @@ namespace UnityEngine
             now = frame * (double)FrameTime;
             pressed = nextPressed;
             nextPressed = new HashSet<object>();
-            Action[] calls;
-            lock (posted)
-            {
-                calls = posted.ToArray();
-                posted.Clear();
-            }
+            Action[] calls = posted.ToArray();
+            posted.Clear();
             foreach (Action call in calls)
             {
                 Try(call);
@@ -157,14 +149,8 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Runs action at the start of the next frame (safe from any thread).</summary>
-        public static void Post(Action action)
-        {
-            lock (posted)
-            {
-                posted.Add(action);
-            }
-        }
+        /// <summary>Runs action at the start of the next frame.</summary>
+        public static void Post(Action action) => posted.Add(action);
 
         public static void PressKey(KeyCode key) => nextPressed.Add(key);
 
@@ -261,7 +247,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls the parameterless instance method of that name (private too, declared in the
-        /// script's classes); an IEnumerator it returns runs as a coroutine; exceptions are logged.
+        /// script's classes); exceptions are logged.
         /// </summary>
         internal static void Call(object target, string name)
         {
@@ -277,13 +263,7 @@ namespace UnityEngine
             }
             if (m != null)
             {
-                Try(() =>
-                {
-                    if (m.Invoke(target, null) is IEnumerator routine)
-                    {
-                        ((MonoBehaviour)target).StartCoroutine(routine);
-                    }
-                });
+                Try(() => m.Invoke(target, null));
             }
         }
 

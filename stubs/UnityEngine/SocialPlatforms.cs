@@ -4,10 +4,7 @@ namespace UnityEngine.SocialPlatforms
     public enum UserState
     {
         Online,
-        OnlineAndAway,
-        OnlineAndBusy,
-        Offline,
-        Playing
+        Offline
     }
 
     /// <summary>A user of a social platform.</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityLibrary.Additions;
 using UnityLibrary.Social.Facebook;
 
@@ -13,18 +12,21 @@ namespace UnityLibrary.Social
     {
         private readonly FacebookPlatform facebook = new FacebookPlatform();
 
-        private List<Action<IFacebookPlatform>> waitingForFacebook;
+        /// <summary>
+        /// The requests to answer once Facebook is ready; null unless it is initialising.
+        /// </summary>
+        private Action<IFacebookPlatform> waitingForFacebook;
 
         public void GetFacebook(Action<IFacebookPlatform> onReady)
         {
             if (!FB.IsInitialized)
             {
-                waitingForFacebook = new List<Action<IFacebookPlatform>> { onReady };
+                waitingForFacebook = onReady ?? delegate { };
                 FB.Init(OnFacebookInitialized);
             }
             else if (waitingForFacebook != null)
             {
-                waitingForFacebook.Add(onReady);
+                waitingForFacebook += onReady;
             }
             else
             {
@@ -36,13 +38,7 @@ namespace UnityLibrary.Social
         {
             var waiting = waitingForFacebook;
             waitingForFacebook = null;
-            if (waiting != null)
-            {
-                foreach (var onReady in waiting)
-                {
-                    EventSender.SendEvent<IFacebookPlatform>(onReady, facebook);
-                }
-            }
+            EventSender.SendEvent<IFacebookPlatform>(waiting, facebook);
         }
     }
 }

@@ -16,7 +16,8 @@ namespace ValviLix.UnityDatabase
         private static readonly IRuntimeUnityDatabase runtimeInstance = new RuntimeUnityDatabase();
 
         /// <summary>
-        /// The database over the table assets in Resources, each loaded once on first use.
+        /// The database over the table assets in Resources/&lt;table type name&gt;; Resources keeps each
+        /// one once loaded.
         /// </summary>
         public static IRuntimeUnityDatabase RuntimeInstance
         {
@@ -28,7 +29,10 @@ namespace ValviLix.UnityDatabase
 
         private sealed class RuntimeUnityDatabase : IRuntimeUnityDatabase
         {
-            private readonly Dictionary<Type, ScriptableObjectTable> tables = new Dictionary<Type, ScriptableObjectTable>();
+            /// <summary>
+            /// The table type of each record type asked for (null when there is none).
+            /// </summary>
+            private readonly Dictionary<Type, Type> tableTypes = new Dictionary<Type, Type>();
 
             /// <summary>
             /// The table whose records are TRecord: the concrete table type implementing
@@ -36,9 +40,13 @@ namespace ValviLix.UnityDatabase
             /// </summary>
             public ITable<TRecord> GetTable<TRecord>() where TRecord : IRecord
             {
-                var tableType = typeof(TRecord).Assembly.GetTypes().FirstOrDefault(
-                    t => !t.IsAbstract && typeof(ScriptableObjectTable).IsAssignableFrom(t) && typeof(ITable<TRecord>).IsAssignableFrom(t));
-                return tableType == null ? null : (ITable<TRecord>)LoadTable(tableType);
+                Type tableType;
+                if (!tableTypes.TryGetValue(typeof(TRecord), out tableType))
+                {
+                    tableType = tableTypes[typeof(TRecord)] = typeof(TRecord).Assembly.GetTypes().FirstOrDefault(
+                        t => !t.IsAbstract && typeof(ScriptableObjectTable).IsAssignableFrom(t) && typeof(ITable<TRecord>).IsAssignableFrom(t));
+                }
+                return tableType == null ? null : (ITable<TRecord>)Resources.Load(tableType.Name, tableType);
             }
 
             public TRecord GetRecord<TRecord>(int recordId) where TRecord : IRecord
@@ -49,21 +57,7 @@ namespace ValviLix.UnityDatabase
 
             public TTable GetTableDirectly<TTable>() where TTable : ScriptableObjectTable
             {
-                return (TTable)LoadTable(typeof(TTable));
-            }
-
-            /// <summary>
-            /// Loads Resources/&lt;table type name&gt; once and keeps it.
-            /// </summary>
-            private ScriptableObjectTable LoadTable(Type tableType)
-            {
-                ScriptableObjectTable table;
-                if (!tables.TryGetValue(tableType, out table) || table == null)
-                {
-                    table = Resources.Load(tableType.Name, tableType) as ScriptableObjectTable;
-                    tables[tableType] = table;
-                }
-                return table;
+                return Resources.Load<TTable>(typeof(TTable).Name);
             }
         }
     }

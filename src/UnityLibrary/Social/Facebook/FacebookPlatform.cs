@@ -11,7 +11,8 @@ namespace UnityLibrary.Social.Facebook
 {
     /// <summary>
     /// IFacebookPlatform over the Facebook SDK (FB). Graph answers are read with MiniJSON; every answer
-    /// comes through the callbacks.
+    /// comes through the callbacks. Scores, feed posts and payments are not available here: they answer
+    /// with an error.
     /// </summary>
     public sealed class FacebookPlatform : IFacebookPlatform
     {
@@ -53,8 +54,7 @@ namespace UnityLibrary.Social.Facebook
 
         public void PostMyScore(int score, Action onComplete = null, Action<SocialErrorResult> onError = null)
         {
-            var form = new Dictionary<string, string> { { "score", score.ToString(CultureInfo.InvariantCulture) } };
-            Graph("me/scores", HttpMethod.POST, form, answer => EventSender.SendEvent(onComplete), onError);
+            EventSender.SendEvent(onError, new SocialErrorResult("Not available here"));
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace UnityLibrary.Social.Facebook
         /// </summary>
         public void UserProfile(Action<IFacebookProfile> onComplete, Action<SocialErrorResult> onError = null)
         {
-            Graph("me", HttpMethod.GET, null, answer => EventSender.SendEvent(onComplete, ToProfile(answer)), onError);
+            Graph("me", answer => EventSender.SendEvent(onComplete, ToProfile(answer)), onError);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace UnityLibrary.Social.Facebook
         }
 
         /// <summary>
-        /// The scores of the user and friends ("app/scores": data of { user, score }).
+        /// The scores of the user and friends ("app/scores": data of { id, name, score }).
         /// </summary>
         public void Leaderboard(Action<IEnumerable<IFacebookProfile>> onComplete, Action<SocialErrorResult> onError = null)
         {
@@ -110,18 +110,7 @@ namespace UnityLibrary.Social.Facebook
 
         public void Share(FacebookShareData data, Action<FacebookRequestData> onComplete = null, Action<SocialErrorResult> onError = null)
         {
-            FB.Feed(data.ToId, data.Link, data.LinkName, data.LinkCaption, data.LinkDescription, data.Picture, result =>
-                {
-                    var answer = Answer(result);
-                    if (answer == null)
-                    {
-                        EventSender.SendEvent(onError, new SocialErrorResult(result.Error ?? "Share failed"));
-                    }
-                    else
-                    {
-                        EventSender.SendEvent(onComplete, new FacebookRequestData(Text(answer, "id"), result.Text));
-                    }
-                });
+            EventSender.SendEvent(onError, new SocialErrorResult("Not available here"));
         }
 
         /// <summary>
@@ -156,22 +145,12 @@ namespace UnityLibrary.Social.Facebook
 
         public void Pay(FacebookPaymentData data, Action onComplete = null, Action<SocialErrorResult> onError = null)
         {
-            FB.Canvas.Pay(data.Product, data.Action, data.Quantity, data.QuantityMin, data.QuantityMax, data.RequestId, data.PricepointId, data.TestCurrency, result =>
-                {
-                    if (Answer(result) == null)
-                    {
-                        EventSender.SendEvent(onError, new SocialErrorResult(result.Error ?? "Payment failed"));
-                    }
-                    else
-                    {
-                        EventSender.SendEvent(onComplete);
-                    }
-                });
+            EventSender.SendEvent(onError, new SocialErrorResult("Not available here"));
         }
 
         private void Profiles(string path, Action<IEnumerable<IFacebookProfile>> onComplete, Action<SocialErrorResult> onError)
         {
-            Graph(path, HttpMethod.GET, null, answer =>
+            Graph(path, answer =>
                 {
                     object data;
                     answer.TryGetValue("data", out data);
@@ -184,9 +163,9 @@ namespace UnityLibrary.Social.Facebook
                 onError);
         }
 
-        private void Graph(string path, HttpMethod method, Dictionary<string, string> form, Action<Dictionary<string, object>> onSuccess, Action<SocialErrorResult> onError)
+        private void Graph(string path, Action<Dictionary<string, object>> onSuccess, Action<SocialErrorResult> onError)
         {
-            FB.API(path, method, result =>
+            FB.API(path, HttpMethod.GET, result =>
                 {
                     var answer = Answer(result);
                     if (answer == null)
@@ -197,21 +176,18 @@ namespace UnityLibrary.Social.Facebook
                     {
                         onSuccess(answer);
                     }
-                },
-                form);
+                });
         }
 
         /// <summary>
-        /// A profile from a Graph user ({ id, name }) or score entry ({ user: { id, name }, score }).
+        /// A profile from a Graph user ({ id, name }, with a score when there is one).
         /// </summary>
         private IFacebookProfile ToProfile(Dictionary<string, object> entry)
         {
-            object user;
-            var person = entry.TryGetValue("user", out user) && user is Dictionary<string, object> ? (Dictionary<string, object>)user : entry;
             object score;
             entry.TryGetValue("score", out score);
-            var id = Text(person, "id");
-            return new FacebookProfile(this, id, Text(person, "name"), score == null ? 0 : Convert.ToInt32(score, CultureInfo.InvariantCulture), id == FB.UserId);
+            var id = Text(entry, "id");
+            return new FacebookProfile(this, id, Text(entry, "name"), score == null ? 0 : Convert.ToInt32(score, CultureInfo.InvariantCulture), id == FB.UserId);
         }
 
         private static Dictionary<string, object> Answer(FBResult result)

@@ -1,18 +1,9 @@
 namespace UnityLibrary.Social.Facebook
 {
     /// <summary>
-    /// What a Facebook dialog answered: the id it created (a post or request id) and the raw answer.
+    /// What a Facebook dialog answered (IFacebookPlatform.Share); Share is not available here, so it holds nothing.
     /// </summary>
     public sealed class FacebookRequestData
     {
-        public readonly string Id;
-
-        public readonly string RawResult;
-
-        public FacebookRequestData(string id, string rawResult)
-        {
-            Id = id;
-            RawResult = rawResult;
-        }
     }
 }
