@@ -140,6 +140,21 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void ChoosingTheOtherTeamsBuildTakesBuildAndDoubleBuildAway()
+        {
+            Begin(new[] { 20, 30, 44, 48 }, new[] { 19, 13 }, new[] { 27 }, new[] { 35 });
+            Play("Trail", 1, 20);
+            Play("Construct", 2, 19, 20);
+            Play("Trail", 3, 27);
+            Play("Trail", 4, 35);
+
+            Assert.Equal("Trail Construct", Offered(1, 30, 27));
+            Assert.Equal("Trail", Offered(1, 30, 27, 20));
+            Assert.Equal("Trail Capture Duplicate", Offered(1, 48, 35));
+            Assert.Equal("Trail", Offered(1, 48, 35, 20));
+        }
+
+        [Fact]
         public void DuplicateMakesADoubleBuildCapturedOnlyAtItsWeight()
         {
             Begin(new[] { 31, 36, 5 }, new[] { 22, 21 }, new[] { 18 }, new[] { 44 });

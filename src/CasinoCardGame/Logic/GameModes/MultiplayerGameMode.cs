@@ -756,9 +756,7 @@ namespace CasinoCardGame.Logic.GameModes
 
             if (team == null)
             {
-                // This reports CaptureAvailable, not ConstructAvailable, when there is no team or
-                // a cell is not the team's.
-                EventSender.SendEvent(CaptureAvailable, false);
+                EventSender.SendEvent(ConstructAvailable, false);
                 return;
             }
 
@@ -766,7 +764,7 @@ namespace CasinoCardGame.Logic.GameModes
             {
                 if (!table.IsMine(cell, team.Name))
                 {
-                    EventSender.SendEvent(CaptureAvailable, false);
+                    EventSender.SendEvent(ConstructAvailable, false);
                     return;
                 }
             }
@@ -864,7 +862,7 @@ namespace CasinoCardGame.Logic.GameModes
 
             if (team == null)
             {
-                EventSender.SendEvent(CaptureAvailable, false);
+                EventSender.SendEvent(DuplicateAvailable, false);
                 return;
             }
 
@@ -872,7 +870,7 @@ namespace CasinoCardGame.Logic.GameModes
             {
                 if (!table.IsMine(cell, team.Name))
                 {
-                    EventSender.SendEvent(CaptureAvailable, false);
+                    EventSender.SendEvent(DuplicateAvailable, false);
                     return;
                 }
             }

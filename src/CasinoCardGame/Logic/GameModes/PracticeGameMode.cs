@@ -352,11 +352,9 @@ namespace CasinoCardGame.Logic.GameModes
 
             var team = teams.FirstOrDefault(t => t.Players.Any(p => p == currentPlayer.Id));
 
-            // Note that this and the ownership failure below report on CaptureAvailable rather
-            // than ConstructAvailable.
             if (team == null)
             {
-                EventSender.SendEvent(CaptureAvailable, false);
+                EventSender.SendEvent(ConstructAvailable, false);
                 return;
             }
 
@@ -366,7 +364,7 @@ namespace CasinoCardGame.Logic.GameModes
                 // is considered.
                 if (!table.IsMine(selectedCell, team.Name))
                 {
-                    EventSender.SendEvent(CaptureAvailable, false);
+                    EventSender.SendEvent(ConstructAvailable, false);
                     return;
                 }
             }
@@ -457,7 +455,7 @@ namespace CasinoCardGame.Logic.GameModes
 
             if (team == null)
             {
-                EventSender.SendEvent(CaptureAvailable, false);
+                EventSender.SendEvent(DuplicateAvailable, false);
                 return;
             }
 
@@ -465,7 +463,7 @@ namespace CasinoCardGame.Logic.GameModes
             {
                 if (!table.IsMine(selectedCell, team.Name))
                 {
-                    EventSender.SendEvent(CaptureAvailable, false);
+                    EventSender.SendEvent(DuplicateAvailable, false);
                     return;
                 }
             }
