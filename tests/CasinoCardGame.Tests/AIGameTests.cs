@@ -96,6 +96,24 @@ namespace CasinoCardGame.Tests
             Assert.Equal("Victory! Full house clean. Team 1 wins with 2 points.", Screen.TextOf("Canvas/GameOver/Text"));
         }
 
+        [Fact]
+        public void TheRoundEndRunsOnceWhileTheRoundWindowIsOpen()
+        {
+            Begin(new[] { 35, 49 }, new[] { 23 }, new[] { 29 }, new[] { 30 });
+            PracticeTests.Score(seats[1].Pile, 1);
+            Play("Trail", 1, 35);
+            Assert.True(Engine.RunUntil(() => table.Cells.Count() == 4, 12f));
+
+            var log = Logged(() =>
+                {
+                    Play("Capture", 1, 49, 23);
+                    Engine.RunFor(70f);
+                });
+            Assert.Single(log.Split('\n'), line => line.Contains("AIGameMode: round is over."));
+            Assert.True(Screen.Shown("Canvas/RoundOver"));
+            Assert.False(Screen.Shown("Canvas/GameOver"));
+        }
+
         /// <summary>
         /// Cards shown on the table and in the teams' piles.
         /// </summary>

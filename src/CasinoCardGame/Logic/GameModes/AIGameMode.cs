@@ -553,6 +553,7 @@ namespace CasinoCardGame.Logic.GameModes
             if (players.All(p => !p.Hand.Cards.Any()))
             {
                 Debug.Log("AIGameMode: round is over.");
+                currentPlayer.StepTimer.Stop();
                 foreach (var cell in table.Cells.ToList())
                 {
                     foreach (var card in cell.Cards)
