@@ -196,6 +196,24 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void ANewRoundGivesNoSpadesBonusForTheClearedPiles()
+        {
+            Begin(new[] { 35 }, new[] { 31 }, new[] { 49 }, new[] { 18 });
+            foreach (var id in Enumerable.Range(3, 7))
+            {
+                seats[3].Pile.Add(NewCard(id));
+            }
+            Play("Trail", 1, 35);
+            Play("Trail", 2, 31);
+            Play("Trail", 3, 49);
+            Play("Capture", 4, 18, 31);
+            var score = Team(2).Score;
+
+            Click("Canvas/RoundOver/NewRoundButton");
+            Assert.Equal(score, Team(2).Score);
+        }
+
+        [Fact]
         public void TwentyOnePointsWinAndTheMainMenuButtonFinishesTheGame()
         {
             Begin();

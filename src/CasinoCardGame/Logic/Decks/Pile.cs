@@ -125,13 +125,13 @@ namespace CasinoCardGame.Logic.Decks
         }
 
         /// <summary>
-        /// Clears the cards for a new round; the score is kept.
+        /// Clears the cards for a new round; the score is kept. A clear is not a change that earns
+        /// a bonus, so CardsChanged is not raised.
         /// </summary>
         public void ClearCards()
         {
             cards.Clear();
             cleanCards.Clear();
-            EventSender.SendEvent(CardsChanged);
         }
 
         /// <summary>
