@@ -230,6 +230,15 @@ namespace CasinoCardGame.Tests
             Assert.IsType<InvalidGameMode>(Container.Get<IGameMode>());
         }
 
+        [Fact]
+        public void ALeftGameStopsItsTurnTimer()
+        {
+            Assert.True(Launcher.Launch());
+            Click("Canvas/MainMenu/PracticeButton", "Canvas/MainMenuButton");
+            Assert.True(Launcher.MenuShown());
+            Assert.DoesNotContain("step time is over", Logged(() => Engine.RunFor(70f)));
+        }
+
         internal static List<IGamePlayerProfile> Seats()
         {
             return Enumerable.Range(1, 4)

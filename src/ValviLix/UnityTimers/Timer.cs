@@ -46,8 +46,8 @@ namespace ValviLix.UnityTimers
         }
 
         /// <summary>
-        /// A hidden object, kept across scene loads, that ticks the running timers each frame; the
-        /// timers go with it when it is destroyed.
+        /// A hidden object of the scene that ticks the running timers each frame; the timers go with
+        /// it when the scene is left.
         /// </summary>
         private sealed class Ticker : MonoBehaviour
         {
@@ -60,7 +60,6 @@ namespace ValviLix.UnityTimers
                 if (instance == null)
                 {
                     var go = new GameObject("_Timers");
-                    DontDestroyOnLoad(go);
                     instance = go.AddComponent<Ticker>();
                 }
                 if (!instance.timers.Contains(timer))
