@@ -136,6 +136,16 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void RefusedSignInLeavesTheShopsGuestSignIn()
+        {
+            Assert.True(Launcher.Launch());
+            Click(FacebookButton, "Canvas/Message/OKButton", "Canvas/MainMenu/ShopButton");
+            Assert.False(Screen.Shown("Canvas/Message"));
+            Assert.Equal(new[] { Guest(), Guest() }, DevServer.SignIns);
+            Assert.NotNull(Screen.Find("Canvas/Shop/Grid/ShopItem(Clone)#3"));
+        }
+
+        [Fact]
         public void FriendsLoadInBatchesAndInvitedOnesLeaveTheList()
         {
             WriteGraph();

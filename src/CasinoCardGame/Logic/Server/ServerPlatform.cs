@@ -77,6 +77,13 @@ namespace CasinoCardGame.Logic.Server
                 return;
             }
 
+            // A refused Facebook sign-in leaves the guest sign-in in place, as before.
+            var onRefused = onError;
+            onError = error =>
+                {
+                    FacebookAvailable = false;
+                    EventSender.SendEvent(onRefused, error);
+                };
             Singletone<SocialManager>.Instance.GetFacebook(facebook =>
                 facebook.Login(
                     () => facebook.UserProfile(
