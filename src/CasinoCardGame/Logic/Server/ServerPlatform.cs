@@ -77,7 +77,7 @@ namespace CasinoCardGame.Logic.Server
                 return;
             }
 
-            // A refused Facebook sign-in leaves the guest sign-in in place, as before.
+            // A refused Facebook sign-in clears FacebookAvailable: the next Authenticate is the guest's again.
             var onRefused = onError;
             onError = error =>
                 {
