@@ -61,6 +61,29 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void ComputerLeavesALighterBuildForbiddenToIt()
+        {
+            // Seat 1 builds 5 from the two of hearts, which seat 3 may not capture with its tens.
+            Begin(new[] { 42, 31 }, new[] { 13 }, new[] { 10, 23 }, new[] { 30 });
+            table.Add(PracticeTests.NewCard(28), "2");
+            table.Add(PracticeTests.NewCard(18), "2");
+            Play("Construct", 1, 42, 28);
+            Assert.True(Engine.RunUntil(() => seats[2].Hand.Cards.Count() == 1, 8f));
+            Assert.Empty(seats[2].Pile.Cards);
+        }
+
+        [Fact]
+        public void ComputerDoublesAtTheHeaviestWeight()
+        {
+            // Seat 2 holds two fives: the seven, the two and a five make a double build of 7.
+            Begin(new[] { 33, 39 }, new[] { 5, 18 }, new[] { 29 }, new[] { 30 });
+            table.Add(PracticeTests.NewCard(41), "1");
+            Play("Trail", 1, 33);
+            Assert.True(Engine.RunUntil(() => seats[1].Hand.Cards.Count() == 1, 4f));
+            Assert.Contains(table.Cells, c => c.MultipleBuild && c.Weight == 7 && c.Cards.Count() == 3);
+        }
+
+        [Fact]
         public void ComputerTrailsACardWithoutPointsWhenNothingElseFits()
         {
             Begin(new[] { 39, 38 }, new[] { 1, 14, 40, 2, 49, 20 }, new[] { 29 }, new[] { 30 });

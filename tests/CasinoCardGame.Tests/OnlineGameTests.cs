@@ -77,22 +77,37 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
-        public void ABuildForbidsThePartnerAndATimedOutTurnTrailsTheChosenCard()
+        public void ABuildForbidsThePartnerStaysTheTeamsAndATimedOutTurnTrailsTheChosenCard()
         {
             Wait(100);
             Deal(3, 7, 5, 20);
             Click("Canvas/Player/Hand/Card(Clone)", "Canvas/Table/Cell(Clone)#2", "Canvas/Moves/ConstructButton");
-            var build = MultiplayerSerializer.Deserialize<TableData>((string)Sent("TableChanged")[0]).Cells.Last();
+            var cells = MultiplayerSerializer.Deserialize<TableData>((string)Sent("TableChanged")[0]).Cells.ToList();
+            var build = cells.Last();
             Assert.Equal(new object[] { true, "p3", 7, 2 }, new object[] { build.Construct, build.ForbiddenPlayerId, build.Weight, build.Cards.Count() });
             Assert.Equal("7", Screen.TextOf("Canvas/Table/Cell(Clone)#2/Weight"));
 
+            // Bob trails the three of clubs; the build is still my team's to double with a seven.
             Deliver("PlayerChanged", "p2");
+            cells.Add(new CellData(new[] { 16 }, false, string.Empty, false, 3));
+            Deliver("TableChanged", Json(new TableData(cells)));
             Deliver("PlayerChanged", me);
+            Click("Canvas/Player/Hand/Card(Clone)#2", "Canvas/Table/Cell(Clone)#2");
+            Assert.True(Screen.Shown("Canvas/Moves/DuplicateButton"));
             DevServer.Sent.Clear();
             Click("Canvas/Player/Hand/Card(Clone)#3");
             Assert.Null(Sent("TurnOver"));
             Engine.RunFor(30f);
             Assert.Equal(Json(new TurnOverData(20, me)), Sent("TurnOver")[0]);
+        }
+
+        [Fact]
+        public void ATimedOutFirstTurnWithOnlyPointCardsPlaysOne()
+        {
+            Wait(100);
+            Deal(1, 14, 27, 40);
+            Engine.RunFor(30f);
+            Assert.Equal(me, MultiplayerSerializer.Deserialize<TurnOverData>((string)Sent("TurnOver")[0]).PlayerId);
         }
 
         [Fact]

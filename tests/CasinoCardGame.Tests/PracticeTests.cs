@@ -231,6 +231,25 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void WhenBothTeamsPassTwentyOneAtTheRoundEndTheHigherScoreWins()
+        {
+            // Team 1's table cleaning gives it 21 at the round end; Team 2 takes the ten of
+            // diamonds among the leftovers and has 22.
+            Begin(new[] { 29, 49 }, new[] { 18, 43 }, new[] { 34, 19 }, new[] { 17, 20 });
+            Score(seats[0].Pile, 20);
+            Score(seats[1].Pile, 20);
+            Play("Trail", 1, 29);
+            Play("Trail", 2, 18);
+            Play("Capture", 3, 34, 29, 18);
+            Play("Trail", 4, 17);
+            Play("Trail", 1, 49);
+            Play("Capture", 2, 43, 17);
+            Play("Trail", 3, 19);
+            Play("Trail", 4, 20);
+            Assert.Equal("Victory! 21 points reached. Team 2 wins with 22 points.", Screen.TextOf("Canvas/GameOver/Text"));
+        }
+
+        [Fact]
         public void ALeftGameStopsItsTurnTimer()
         {
             Assert.True(Launcher.Launch());

@@ -631,8 +631,8 @@ namespace CasinoCardGame.Logic.GameModes
             }
 
             // This checks again for a team that reached 21 after a round end or on the human's
-            // turn.
-            foreach (var team in teams.Where(team => team.Pile.Score >= 21))
+            // turn; when both did at the round end, the higher score wins.
+            foreach (var team in teams.Where(team => team.Pile.Score >= 21 && team.Pile.Score == teams.Max(t => t.Pile.Score)))
             {
                 Debug.Log(string.Format("AIGameMode: game is over. {0} has {1} points.", team.Name,
                     team.Pile.Score));
@@ -686,6 +686,7 @@ namespace CasinoCardGame.Logic.GameModes
                     var weights = table.Cells.Where(
                         c =>
                             c.Weight < card.Weight && !c.MultipleBuild
+                            && c.ForbiddenPlayerId != currentPlayer.Id
                             && !(c.Cards.Count() == 1
                                  && GameSettingsTable.CardsWithPoints.Any(
                                      cp => cp == c.Cards.FirstOrDefault().Parameters)))
@@ -805,7 +806,7 @@ namespace CasinoCardGame.Logic.GameModes
                     }
                     // Each failed try removes one random cell, so the loop tries smaller subsets
                     // up to half of the original count.
-                    for (var m = 0; m < weights.Count() / 2; m++)
+                    for (var m = 0; m < (weights.Count() + 1) / 2; m++)
                     {
                         var weightsSum = 0;
                         foreach (var weight in weights)
@@ -928,9 +929,10 @@ namespace CasinoCardGame.Logic.GameModes
 
                     for (var j = 0; j < weights.Count(); j++)
                     {
+                        selectedWeights = weights.Sum(c => c.Weight) + card.Weight;
                         if (selectedWeights > duplicateWeight && selectedWeights%duplicateWeight == 0)
                         {
-                            var lists = Addendums.Find(playerCard.Weight).ToList();
+                            var lists = Addendums.Find(duplicateWeight).ToList();
                             var weightsList = weights.Select(c => c.Weight).ToList();
                             weightsList.Add(card.Weight);
 

@@ -408,8 +408,10 @@ namespace CasinoCardGame.Logic.GameModes
             {
                 var data = MultiplayerSerializer.Deserialize<TableData>(message.GetString(0));
 
-                // The table is rebuilt from scratch. Every cell takes the current player's team
-                // name, not the team that built it.
+                // The table is rebuilt from scratch. A cell whose cards were already on the table
+                // keeps its team; a new or changed cell takes the current player's team, who made
+                // it.
+                var oldCells = table.Cells.ToList();
                 table.CleanTable();
 
                 foreach (var c in data.Cells)
@@ -417,10 +419,13 @@ namespace CasinoCardGame.Logic.GameModes
                     // currentPlayer must already be set by a PlayerChanged message before the
                     // table changes.
                     var team = teams.FirstOrDefault(t => t.Players.Any(p => p == currentPlayer.Id));
+                    var oldCell = oldCells.FirstOrDefault(
+                        o => o.Cards.Select(card => card.Id).OrderBy(id => id).SequenceEqual(c.Cards.OrderBy(id => id)));
                     table.CreateCell(
                         c.Cards.Select(card => new Card(UDB.RuntimeInstance.GetRecord<CardsRecord>(card)))
                             .Cast<ICard>().ToList(),
-                        c.Construct, c.ForbiddenPlayerId, c.Duplicate, c.Weight, team.Name);
+                        c.Construct, c.ForbiddenPlayerId, c.Duplicate, c.Weight,
+                        oldCell != null ? oldCell.TeamOwner : team.Name);
                 }
             }
 
@@ -1008,11 +1013,12 @@ namespace CasinoCardGame.Logic.GameModes
             // On timeout the selected card is used, or else a random card from the hand.
             ICard cardInHand = player.Hand.SelectedCard ?? player.Hand.Cards.Random();
 
-            // On turn 1 it keeps drawing random cards until it gets one that is not a point card.
-            // If the hand holds only point cards, this loop never ends.
+            // On turn 1 it keeps drawing random cards until it gets one that is not a point card,
+            // while the hand holds one; a hand of point cards only plays the card it has.
             if (turnsCounter == 1)
             {
-                while (GameSettingsTable.CardsWithPoints.Any(card => card == cardInHand.Parameters))
+                while (player.Hand.Cards.Any(c => GameSettingsTable.CardsWithPoints.All(card => card != c.Parameters)) &&
+                       GameSettingsTable.CardsWithPoints.Any(card => card == cardInHand.Parameters))
                 {
                     cardInHand = player.Hand.Cards.Random();
                 }

@@ -85,6 +85,7 @@ namespace CasinoCardGame.Logic.GameModes
             }
 
             turnsCounter = 0;
+            playerWithLastPile = null;
             IDeck deck = new Deck();
 
             // Deals one card to each player per pass until the deck is empty; the inner loop calls
@@ -690,11 +691,14 @@ namespace CasinoCardGame.Logic.GameModes
 
                     foreach (var team in teams)
                     {
-                        // RoundOver is applied to each team in list order; the first team at 21 or
-                        // more ends the game, so the later team is not scored.
                         team.Pile.RoundOver();
+                    }
 
-                        if (team.Pile.Score >= 21)
+                    foreach (var team in teams)
+                    {
+                        // Every team is scored first; a team at 21 or more ends the game when no
+                        // other team has more.
+                        if (team.Pile.Score >= 21 && team.Pile.Score == teams.Max(t => t.Pile.Score))
                         {
                             Debug.Log(string.Format("PracticeGameMode: game is over. {0} has {1} points.",
                                 team.Name,

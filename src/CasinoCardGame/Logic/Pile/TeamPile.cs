@@ -53,6 +53,7 @@ namespace CasinoCardGame.Logic.Pile
         public event Action CardsChanged;
         private int score;
         private bool spades;
+        private bool cardsMajority;
 
         /// <summary>
         /// Team score is the team's own bonus points plus the sum of each member's pile score.
@@ -108,6 +109,7 @@ namespace CasinoCardGame.Logic.Pile
         void IPile.RoundOver()
         {
             spades = false;
+            cardsMajority = false;
             // Each card in cleanCards adds one point to the total at round end.
             if (cleanCards.Any())
             {
@@ -138,10 +140,10 @@ namespace CasinoCardGame.Logic.Pile
 
             var all = cards.Count;
 
-            // Adds 2 points each time a change leaves exactly 27 cards, so it can be added more
-            // than once.
-            if (all.Equals(27))
+            // The 27-cards bonus of 2 is given once per round, as the spades one is.
+            if (all.Equals(27) && !cardsMajority)
             {
+                cardsMajority = true;
                 this.score += 2;
             }
 
