@@ -16,18 +16,14 @@ public class FBLoginCommand : BaseServerCommand {
                     // Success is read from FB.IsLoggedIn, not from the result object.
                     onComplete(true);
                 } else {
-                    // The counter is checked before it is incremented, so with maxTryCount 3 the
-                    // login is retried on counts 0 to 3, four retries after the first attempt, and
-                    // fails on the fifth refusal.
-                    if (alreadyTried <= maxTryCount) {
+                    // The refusal is counted before the check, so with maxTryCount 3 the login is
+                    // tried three times in all.
+                    alreadyTried += 1;
+                    if (alreadyTried < maxTryCount) {
                         execute();
                     } else {
                         onComplete(false);
                     }
-
-                    // This runs after the nested execute() has already been started, so the retry
-                    // sees the old count until its own callback fires.
-                    alreadyTried += 1;
                 }
             });
 

@@ -26,5 +26,10 @@ public class ReceiveInviteFriends {
             Debug.Log("processed");
             onComplete();
         };
+        // Both objects go once the sequence ends, so repeated calls leave none behind.
+        sq.CommandFinish = sq.CommandFail = () => {
+            GameObject.Destroy(go);
+            GameObject.Destroy(sq.gameObject);
+        };
     }
 }

@@ -46,6 +46,11 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
+        public void Destroy()
+        {
+            loaded = false;
+        }
+
         /// <summary>
         /// Raises AdClosing at once.
         /// </summary>

@@ -181,6 +181,35 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void LoadMoreWhileThePhotosDownloadWaitsForThem()
+        {
+            WriteGraph();
+            Assert.True(Launcher.Launch());
+            Click(FacebookButton, "Canvas/MainMenu/UsersButton");
+            Assert.Null(Screen.Click("Canvas/Users/FacebookTab"));
+            var manager = UnityLibrary.Services.Container.Get<CasinoCardGame.Logic.FacebookFriendsManager>();
+            Assert.True(Engine.RunUntil(() => manager.InvitableFriendsJSON.Count == 10, 1f));
+            Click(Friends + "LoadMoreButton");
+            Assert.False(Screen.Shown("Canvas/Loading"));
+            Assert.Equal(Enumerable.Range(1, 50).Select(i => "Friend " + i), FriendNames());
+        }
+
+        [Fact]
+        public void NoInvitableFriendsEndTheLoadingAtOnce()
+        {
+            var file = Path.Combine(Folder, "graph.json");
+            File.WriteAllText(file, JsonSerializer.Serialize(new Dictionary<string, object>
+            {
+                ["me/invitable_friends"] = new { data = new object[0], paging = new { } },
+            }));
+            Environment.SetEnvironmentVariable("FB_GRAPH_FILE", file);
+            Assert.True(Launcher.Launch());
+            Click("Canvas/MainMenu/UsersButton", "Canvas/Users/FacebookTab");
+            Assert.False(Screen.Shown("Canvas/Loading"));
+            Assert.Empty(FriendNames());
+        }
+
+        [Fact]
         public void TestButtonFetchesInvitableFriendsAndLogsSuccess()
         {
             Assert.True(Launcher.Launch());

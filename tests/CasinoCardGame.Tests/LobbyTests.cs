@@ -69,6 +69,8 @@ namespace CasinoCardGame.Tests
             Lobby("ConnectedUsers", User(me, "Ann"), User("b", "Bob"));
             Click(Rows, "Canvas/Users/Guests/InviteButton");
             Assert.Equal("Not enough points. Would you like to buy more?", Screen.TextOf("Canvas/Choice/Text"));
+            Click("Canvas/Choice/CancelButton", "Canvas/Users/Guests/InviteButton");
+            Assert.True(Screen.Shown("Canvas/Choice"));
             Click("Canvas/Choice/CancelButton", "Canvas/Users/CloseButton");
 
             // Cancel hides the invitation and listens again; accepting below 100 points joins nothing.

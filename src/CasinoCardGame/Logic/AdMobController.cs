@@ -22,6 +22,13 @@ public sealed class AdMobController : MonoBehaviour
             interstitialAd.AdClosing += OnAdClosing;
         }
 
+        private void OnDestroy()
+        {
+            // The ad and its handler go with the controller, so ads do not pile up scene by scene.
+            interstitialAd.AdClosing -= OnAdClosing;
+            interstitialAd.Destroy();
+        }
+
         private void OnAdClosing(object sender, System.EventArgs eventArgs)
         {
             Application.LoadLevel("MainMenu");

@@ -49,6 +49,13 @@ public sealed class FacebookFriendsManager : IService
 
         public void LoadMoreFriends(MonoBehaviour monoBehaviour, Action onComplete)
         {
+            // While a batch's photos are still downloading, that batch completes first; stopping
+            // it would lose its friends and its onComplete.
+            if (receivedCount != requestedCount)
+            {
+                return;
+            }
+
             this.monoBehaviour = monoBehaviour;
             this.onComplete = onComplete;
 
@@ -130,6 +137,12 @@ public sealed class FacebookFriendsManager : IService
             {
                 requestedCount++;
                 monoBehaviour.StartCoroutine(AddUser(user));
+            }
+
+            // With no friend to load no download runs, so the batch is complete at once.
+            if (usersToLoadCount == 0)
+            {
+                onComplete();
             }
 
             // Removed from the queue as soon as the downloads start, so the next call begins after

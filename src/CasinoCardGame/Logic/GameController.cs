@@ -159,7 +159,6 @@ namespace CasinoCardGame.Logic
         public void OnMainMenuButtonClicked()
         {
             this.FinishGame();
-            Application.LoadLevel("MainMenu");
         }
         
         /// <summary>

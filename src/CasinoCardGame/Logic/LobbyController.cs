@@ -43,7 +43,7 @@ namespace CasinoCardGame.Logic
             if (connectedUsersWindow != null)
             {
                 // Unsubscribes before the server call, so a second click cannot start a second
-                // room while this one is in progress.
+                // room while this one is in progress; an answer that makes no room listens again.
                 connectedUsersWindow.InvitationButtonClicked -= SendInvitation;
             }
 
@@ -91,10 +91,17 @@ namespace CasinoCardGame.Logic
                                         // session stays registered.
                                         Container.AddOrReplace(gameMode);
                                         Singletone<Displayer>.Instance.Display(new MessageWindow.MessageWindowData(PhraseId.WaitingMessage, false));
-                                    }, null);
+                                    },
+                                error =>
+                                    {
+                                        Singletone<Displayer>.Instance.Display(new MessageWindow.MessageWindowData(PhraseId.BadConnectionMessage, true));
+                                        Debug.LogError("Failed: " + error.Message);
+                                        ListenInvitationButton();
+                                    });
                         }
                         else
                         {
+                            ListenInvitationButton();
                             Singletone<Displayer>.Instance.Display(
                                 new ChoiceWindow.ChoiceData(PhraseId.InsufficientfundsMessage,
                                             PhraseId.YesPleaseButton,
@@ -115,7 +122,19 @@ namespace CasinoCardGame.Logic
                     {
                         Singletone<Displayer>.Instance.Display(new MessageWindow.MessageWindowData(PhraseId.BadConnectionMessage, true));
                         Debug.LogError("Failed: " + error.Message);
+                        ListenInvitationButton();
                     });
+        }
+
+        /// <summary>
+        /// Listens to the invitation button again after an invitation that made no room.
+        /// </summary>
+        private void ListenInvitationButton()
+        {
+            if (connectedUsersWindow != null)
+            {
+                connectedUsersWindow.InvitationButtonClicked += SendInvitation;
+            }
         }
     }
 }

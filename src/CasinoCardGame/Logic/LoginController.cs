@@ -9,9 +9,11 @@ namespace CasinoCardGame.Logic
         public static readonly string NICK_KEY = "nicknameKey";
         [SerializeField] private LoginWindow loginWindow;
 
+        private System.Action<string> onNicknameCreated;
+
         /// <summary>
-        /// Each call adds another NicknameCreated handler, so repeated calls save and send the name
-        /// once per call.
+        /// Each call replaces the NicknameCreated handler of the call before, so a chosen name is
+        /// saved and sent once.
         /// </summary>
         public void ChangeNickname()
         {
@@ -22,7 +24,8 @@ namespace CasinoCardGame.Logic
                 return;
             }
 
-            loginWindow.NicknameCreated += name =>
+            loginWindow.NicknameCreated -= onNicknameCreated;
+            onNicknameCreated = name =>
                 {
                     // The nickname is saved locally first, so it is still the fallback display
                     // name after a restart.
@@ -30,6 +33,7 @@ namespace CasinoCardGame.Logic
                     lobby.SendNickname(name);
                     loginWindow.Hide();
                 };
+            loginWindow.NicknameCreated += onNicknameCreated;
             loginWindow.Show();
         }
     }

@@ -29,7 +29,7 @@ namespace UnityLibrary.Social.Analytics
 
         public override void StopTrackTimingData(TimingData timingData)
         {
-            base.StartTrackTimingData(timingData);
+            base.StopTrackTimingData(timingData);
             Debug.Log("Analytics dont work in editor");
         }
     }
