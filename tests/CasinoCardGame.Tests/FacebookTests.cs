@@ -136,6 +136,20 @@ namespace CasinoCardGame.Tests
         }
 
         [Fact]
+        public void ARefusedSecondShopSignInFreesTheMenu()
+        {
+            WriteGraph();
+            Assert.True(Launcher.Launch());
+            Click(FacebookButton);
+            Assert.Null(Screen.Click("Canvas/MainMenu/ShopButton"));
+            Assert.True(Engine.RunUntil(() => DevServer.SignIns.Count == 3, 1f));
+            Environment.SetEnvironmentVariable("PLAYERIO_UNREACHABLE", "1");
+            Engine.RunFor(1f);
+            Assert.False(Screen.Shown("Canvas/Panel"));
+            Assert.Equal("No connection to the server.", Screen.TextOf("Canvas/Message/Text"));
+        }
+
+        [Fact]
         public void RefusedSignInLeavesTheShopsGuestSignIn()
         {
             Assert.True(Launcher.Launch());

@@ -54,6 +54,7 @@ namespace CasinoCardGame.Tests
             Deliver("PileChanged", Json(new PileData("p2", new[] { 29, 16 }, new int[0])));
             Deliver("TurnOver", Json(new TurnOverData(16, "p2")));
             Assert.Equal(3, Count("Canvas/Opponent1/Hand/Card(Clone)"));
+            Assert.All(Screen.Look().Where(l => l.StartsWith("Canvas/Opponent1/Hand/")), l => Assert.Contains("<Shirt>", l));
             Assert.Equal(2, Count("Canvas/Team2/Pile/Card(Clone)"));
             Assert.Equal(2, Count("Canvas/Table/Cell(Clone)"));
 
@@ -126,6 +127,19 @@ namespace CasinoCardGame.Tests
             Assert.Null(DevServer.FindRoom(room));
             Assert.True(Launcher.MenuShown());
             Assert.False(Screen.Shown("Canvas/Message"));
+        }
+
+        [Fact]
+        public void TheWaitingMessageStaysAfterAnEarlierSelfClosingOne()
+        {
+            Assert.True(Launcher.Launch());
+            me = Container.Get<IPlayerProfile>().Id;
+            DevServer.SetInt("PlayerObjects", me, "Points", 100);
+            Click("Canvas/MainMenu/FacebookButton");
+            Assert.Equal("No connection to the server.", Screen.TextOf("Canvas/Message/Text"));
+            Click("Canvas/MainMenu/MultiplayerButton");
+            Engine.RunFor(3f);
+            Assert.Contains("Canvas/Message/Text \"Waiting for players...\"", Screen.Look());
         }
 
         [Fact]

@@ -55,6 +55,7 @@ namespace CasinoCardGame.View.Gui.Viewers
 						continue;
 
 					viewer.Show(card);
+					viewer.ShowShirt(!showPlayerHand);
 				}
 			}
 		}

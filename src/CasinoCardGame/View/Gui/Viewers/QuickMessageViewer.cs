@@ -20,6 +20,8 @@ namespace CasinoCardGame.View.Gui.Viewers
 
 		public override void Show(QuickMessageViewerData target)
 		{
+			// A new message drops the pending hide of the one before.
+			StopAllCoroutines();
 			base.Show(target);
 
 			if (Target == null)

@@ -117,9 +117,9 @@ namespace CasinoCardGame.View.Gui.Windows
             float current = movableObject.localPosition.y;
             if (show)
             {
-                // The loop runs until the height passes END_POSITION, so it stops slightly beyond
+                // The loop runs until the panel passes END_POSITION, so it stops slightly beyond
                 // it, e.g. at -502.
-                while (current <= END_POSITION)
+                while (movableObject.localPosition.y <= END_POSITION)
                 {
                     if (END_POSITION - current < 20f)
                         current++;
@@ -132,7 +132,7 @@ namespace CasinoCardGame.View.Gui.Windows
             }
             else
             {
-                while (current >= START_POSITION)
+                while (movableObject.localPosition.y >= START_POSITION)
                 {
                     if (current - START_POSITION < 20f)
                         current--;

@@ -17,8 +17,8 @@ namespace CasinoCardGame.View.Gui.Windows
 {
     /// <summary>
     /// Pop-up for an incoming game invitation. It listens for one invite at a time: the lobby
-    /// handler is removed when an invite is shown and added back when the player accepts or
-    /// cancels.
+    /// handler is removed when an invite is shown and added back when the player cancels or the
+    /// accepted invite joins no game.
     /// </summary>
     public sealed class InviteWindow : MonoBehaviour
     {
@@ -45,6 +45,10 @@ namespace CasinoCardGame.View.Gui.Windows
         private void OnDestroy()
         {
             Singletone<ServerPlatform>.Instance.OnLobbyEnter -= OnLobby;
+            if (lobby != null)
+            {
+                lobby.InviteGot -= Show;
+            }
         }
 
         private void OnLobby()
@@ -115,6 +119,7 @@ namespace CasinoCardGame.View.Gui.Windows
                 }
                 else
                 {
+                    lobby.InviteGot += Show;
                     // Both choices only close the dialog, so here "yes" does not open the shop.
                     Singletone<Displayer>.Instance.Display(
                                 new ChoiceWindow.ChoiceData(PhraseId.InsufficientfundsMessage,
@@ -126,15 +131,15 @@ namespace CasinoCardGame.View.Gui.Windows
             },
             error =>
             {
+                lobby.InviteGot += Show;
                 Singletone<Displayer>.Instance.Display(
                             new MessageWindow.MessageWindowData(PhraseId.BadConnectionMessage, true));
                 Debug.LogError("Failed: " + error.Message);
             });
 
-            // These run right after the points request is sent, not after it answers, so the
-            // window closes and invites are heard again while the join may still be in progress.
+            // The window closes right after the points request is sent; invites are heard again
+            // only when no join starts, so a second invite cannot change the sender or room.
             GameObjectHelper.SetActive(objectsToHide, false);
-            lobby.InviteGot += Show;
         }
 
         public void OnCancel()

@@ -244,15 +244,14 @@ namespace CasinoCardGame.View.Gui.Windows
                         
                         Singletone<SocialManager>.Instance.GetFacebook(facebook =>
                         {
-                            // If Facebook is already logged in, a second authentication is made.
-                            // Its error callback is null, so a failure there leaves the panel
-                            // showing.
+                            // If Facebook is already logged in, a second authentication is made;
+                            // its failure is reported and frees the menu as the first one's does.
                             if (facebook.IsLoggedIn)
                             {
                                 Singletone<ServerPlatform>.Instance.Authenticate(
                                     fbProfile =>
                                     {
-                                        Container.Add(profile);
+                                        Container.AddOrReplace(fbProfile);
                                         Singletone<ServerPlatform>.Instance.Points(
                                                 points =>
                                                 {
@@ -264,7 +263,13 @@ namespace CasinoCardGame.View.Gui.Windows
                                                 });
                                         panel.SetActive(false);
 
-                                    }, null);
+                                    },
+                                    error =>
+                                    {
+                                        Singletone<Displayer>.Instance.Display(
+                                                new MessageWindow.MessageWindowData(PhraseId.BadConnectionMessage, true));
+                                        panel.SetActive(false);
+                                    });
                             }
                             else
                             {

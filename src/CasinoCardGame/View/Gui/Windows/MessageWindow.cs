@@ -26,6 +26,8 @@ namespace CasinoCardGame.View.Gui.Windows
 
         public override void Show(MessageWindowData target)
         {
+            // A new message drops the pending close of the one before.
+            StopAllCoroutines();
             base.Show(target);
 
             // The base Show may leave Target null; in that case the text is left unchanged.
@@ -36,14 +38,12 @@ namespace CasinoCardGame.View.Gui.Windows
 
             var textController = FindObjectOfType<TextController>();
             // Without a TextController the phrase cannot be localized, so the window shows its
-            // previous text.
-            if (textController == null)
+            // previous text; a self-closing message still closes.
+            if (textController != null)
             {
-                return;
+                messageText.ChangePhraseId(Target.Message);
+                textController.SetText(messageText);
             }
-
-            messageText.ChangePhraseId(Target.Message);
-            textController.SetText(messageText);
 
             // Only self-closing messages enable the button. Persistent ones, such as loading or
             // waiting, cannot be dismissed and stay until the scene changes or a later Hide.
