@@ -88,13 +88,15 @@ namespace CasinoCardGame.Tests
             Assert.Equal(new object[] { true, "p3", 7, 2 }, new object[] { build.Construct, build.ForbiddenPlayerId, build.Weight, build.Cards.Count() });
             Assert.Equal("7", Screen.TextOf("Canvas/Table/Cell(Clone)#2/Weight"));
 
-            // Bob trails the three of clubs; the build is still my team's to double with a seven.
+            // Bob builds a 7 too: mine is still my team's to double with a seven, his only to capture.
             Deliver("PlayerChanged", "p2");
-            cells.Add(new CellData(new[] { 16 }, false, string.Empty, false, 3));
+            cells.Add(new CellData(new[] { 16, 17 }, true, "p4", false, 7));
             Deliver("TableChanged", Json(new TableData(cells)));
             Deliver("PlayerChanged", me);
             Click("Canvas/Player/Hand/Card(Clone)#2", "Canvas/Table/Cell(Clone)#2");
             Assert.True(Screen.Shown("Canvas/Moves/DuplicateButton"));
+            Click("Canvas/Table/Cell(Clone)#2", "Canvas/Table/Cell(Clone)#3");
+            Assert.Equal(new[] { true, false, false }, new[] { "Capture", "Construct", "Duplicate" }.Select(m => Screen.Shown("Canvas/Moves/" + m + "Button")));
             DevServer.Sent.Clear();
             Click("Canvas/Player/Hand/Card(Clone)#3");
             Assert.Null(Sent("TurnOver"));

@@ -805,7 +805,7 @@ namespace CasinoCardGame.Logic.GameModes
                         }
                     }
                     // Each failed try removes one random cell, so the loop tries smaller subsets
-                    // up to half of the original count.
+                    // up to half of the original count, rounded up so that a lone cell is tried.
                     for (var m = 0; m < (weights.Count() + 1) / 2; m++)
                     {
                         var weightsSum = 0;
