@@ -33,12 +33,19 @@ namespace CasinoCardGame.Tests
                     File.WriteAllBytes(photo, new Texture2D(i, i).EncodeToPNG());
                     return (object)new { id = "AV" + i, name = "Friend " + i, picture = new { data = new { url = new Uri(photo).AbsoluteUri } } };
                 }).ToList();
-            var graph = new Dictionary<string, object>
+            WriteGraph(new Dictionary<string, object>
             {
                 ["me"] = new { id = "1001", name = "Ann Smith" },
                 ["me/invitable_friends"] = new { data = Page(1), paging = new { next = "https://graph.facebook.com/v2.5/me/invitable_friends?after=P2" } },
                 ["me/invitable_friends?after=P2"] = new { data = Page(31), paging = new { } },
-            };
+            });
+        }
+
+        /// <summary>
+        /// The Graph file the Facebook stand-in answers from: path -> response.
+        /// </summary>
+        private void WriteGraph(Dictionary<string, object> graph)
+        {
             var file = Path.Combine(Folder, "graph.json");
             File.WriteAllText(file, JsonSerializer.Serialize(graph));
             Environment.SetEnvironmentVariable("FB_GRAPH_FILE", file);
@@ -211,12 +218,10 @@ namespace CasinoCardGame.Tests
         [Fact]
         public void NoInvitableFriendsEndTheLoadingAtOnce()
         {
-            var file = Path.Combine(Folder, "graph.json");
-            File.WriteAllText(file, JsonSerializer.Serialize(new Dictionary<string, object>
+            WriteGraph(new Dictionary<string, object>
             {
                 ["me/invitable_friends"] = new { data = new object[0], paging = new { } },
-            }));
-            Environment.SetEnvironmentVariable("FB_GRAPH_FILE", file);
+            });
             Assert.True(Launcher.Launch());
             Click("Canvas/MainMenu/UsersButton", "Canvas/Users/FacebookTab");
             Assert.False(Screen.Shown("Canvas/Loading"));

@@ -20,10 +20,7 @@ namespace CasinoCardGame.Logic
 
         private void Awake()
         {
-            if (connectedUsersWindow != null)
-            {
-                connectedUsersWindow.InvitationButtonClicked += SendInvitation;
-            }
+            ListenInvitationButton();
         }
 
         private void OnDestroy()
@@ -127,7 +124,8 @@ namespace CasinoCardGame.Logic
         }
 
         /// <summary>
-        /// Listens to the invitation button again after an invitation that made no room.
+        /// Listens to the invitation button: from Awake, and again after an invitation that made
+        /// no room.
         /// </summary>
         private void ListenInvitationButton()
         {

@@ -904,16 +904,13 @@ namespace CasinoCardGame.Logic.GameModes
                     }
 
                     duplicateWeight = card.Weight;
-                    var selectedWeights = 0;
                     foreach (var selectedCell in weights)
                     {
-                        selectedWeights += selectedCell.Weight;
                         if (duplicateWeight < selectedCell.Weight)
                         {
                             duplicateWeight = selectedCell.Weight;
                         }
                     }
-                    selectedWeights += card.Weight;
                     IEnumerable<ICell> selectedCells = new List<ICell>();
                     if (card.Weight == duplicateWeight)
                     {
@@ -929,7 +926,7 @@ namespace CasinoCardGame.Logic.GameModes
 
                     for (var j = 0; j < weights.Count(); j++)
                     {
-                        selectedWeights = weights.Sum(c => c.Weight) + card.Weight;
+                        var selectedWeights = weights.Sum(c => c.Weight) + card.Weight;
                         if (selectedWeights > duplicateWeight && selectedWeights%duplicateWeight == 0)
                         {
                             var lists = Addendums.Find(duplicateWeight).ToList();
