@@ -84,19 +84,18 @@ namespace CasinoCardGame.Logic.Decks
                 cards.Add(card);
 
                 // The two of spades is tested before the ace branch; the ten of diamonds scores 2,
-                // any ace scores 1. These match SCORE_FOR_TWO_OF_SPADES, SCORE_FOR_TEN_OF_DIAMONDS
-                // and SCORE_FOR_ACE.
+                // any ace scores 1.
                 if (card.Rank == CardRank.Two && card.Suit == CardSuit.Spades)
                 {
-                    Score++;
+                    Score += GameSettingsTable.SCORE_FOR_TWO_OF_SPADES;
                 }
                 else if (card.Rank == CardRank.Ten && card.Suit == CardSuit.Diamonds)
                 {
-                    Score += 2;
+                    Score += GameSettingsTable.SCORE_FOR_TEN_OF_DIAMONDS;
                 }
                 else if (card.Rank == CardRank.Ace)
                 {
-                    Score++;
+                    Score += GameSettingsTable.SCORE_FOR_ACE;
                 }
 
                 EventSender.SendEvent(CardsChanged);

@@ -610,7 +610,7 @@ namespace CasinoCardGame.Logic.GameModes
                     card.SetSelectionPossibility(false);
                 }
 
-                foreach (var team in teams.Where(team => team.Pile.Score >= 21))
+                foreach (var team in teams.Where(team => team.Pile.Score >= GameSettingsTable.SCORE_TO_WIN))
                 {
                     Debug.Log(string.Format("AIGameMode: game is over. {0} has {1} points.", team.Name,
                         team.Pile.Score));
@@ -632,7 +632,7 @@ namespace CasinoCardGame.Logic.GameModes
 
             // This checks again for a team that reached 21 after a round end or on the human's
             // turn; when both did at the round end, the higher score wins.
-            foreach (var team in teams.Where(team => team.Pile.Score >= 21 && team.Pile.Score == teams.Max(t => t.Pile.Score)))
+            foreach (var team in teams.Where(team => team.Pile.Score >= GameSettingsTable.SCORE_TO_WIN && team.Pile.Score == teams.Max(t => t.Pile.Score)))
             {
                 Debug.Log(string.Format("AIGameMode: game is over. {0} has {1} points.", team.Name,
                     team.Pile.Score));

@@ -636,7 +636,7 @@ namespace CasinoCardGame.Logic.GameModes
                 {
                     // Scores are checked after every move, not only at round end, so a team can
                     // win in the middle of a round.
-                    if (team.Pile.Score >= 21)
+                    if (team.Pile.Score >= GameSettingsTable.SCORE_TO_WIN)
                     {
                         Debug.Log(string.Format("PracticeGameMode: game is over. Victor {0} collect {1} points.",
                             currentPlayer.Name,
@@ -698,7 +698,7 @@ namespace CasinoCardGame.Logic.GameModes
                     {
                         // Every team is scored first; a team at 21 or more ends the game when no
                         // other team has more.
-                        if (team.Pile.Score >= 21 && team.Pile.Score == teams.Max(t => t.Pile.Score))
+                        if (team.Pile.Score >= GameSettingsTable.SCORE_TO_WIN && team.Pile.Score == teams.Max(t => t.Pile.Score))
                         {
                             Debug.Log(string.Format("PracticeGameMode: game is over. {0} has {1} points.",
                                 team.Name,

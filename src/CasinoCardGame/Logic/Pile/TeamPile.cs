@@ -141,19 +141,19 @@ namespace CasinoCardGame.Logic.Pile
             var all = cards.Count;
 
             // The 27-cards bonus of 2 is given once per round, as the spades one is.
-            if (all.Equals(27) && !cardsMajority)
+            if (all.Equals(GameSettingsTable.MIN_CARDS_COUNT) && !cardsMajority)
             {
                 cardsMajority = true;
-                this.score += 2;
+                this.score += GameSettingsTable.SCORE_FOR_CARDS;
             }
 
             var spades = cards.Count(card => card.Suit.Equals(CardSuit.Spades));
 
             // The 7-spades bonus of 2 is given once per round; RoundOver resets the flag.
-            if (spades.Equals(7) && !this.spades)
+            if (spades.Equals(GameSettingsTable.MIN_SPADES_COUNT) && !this.spades)
             {
                 this.spades = true;
-                this.score += 2;
+                this.score += GameSettingsTable.SCORE_FOR_SPADE;
             }
 
             EventSender.SendEvent(CardsChanged);

@@ -1,4 +1,5 @@
 using System;
+using CasinoCardGame.Data.Tables;
 using ValviLix;
 using UnityLibrary.Additions;
 using UnityLibrary.View;
@@ -42,7 +43,7 @@ namespace CasinoCardGame.Logic.Profiles
             StopTimer();
             timer.Elapsed += OnTimerElapsed;
             timer.Finished += OnTimerFinished;
-            timer.Start(30);
+            timer.Start(GameSettingsTable.STEP_TIME);
         }
 
         private void StopTimer()

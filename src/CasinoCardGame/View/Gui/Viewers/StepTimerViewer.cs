@@ -1,3 +1,4 @@
+using CasinoCardGame.Data.Tables;
 using CasinoCardGame.Logic.Profiles;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,10 +68,10 @@ namespace CasinoCardGame.View.Gui.Viewers
 				objectToHide.SetActive(true);
 			
 			GUIHelper.SetText(timeText, string.Format("0:{0:00}", timeLeft));
-			GUIHelper.SetSlider(timeSlider, timeLeft /30);
+			GUIHelper.SetSlider(timeSlider, timeLeft / GameSettingsTable.STEP_TIME);
 
-			green = timeLeft / 30;
-			red = 1 - timeLeft / 30;
+			green = timeLeft / GameSettingsTable.STEP_TIME;
+			red = 1 - timeLeft / GameSettingsTable.STEP_TIME;
 			fillArea.color = new Color(red, green, blue);
 		}
 

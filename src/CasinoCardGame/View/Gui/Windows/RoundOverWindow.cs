@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CasinoCardGame.Data;
+using CasinoCardGame.Data.Tables;
 using CasinoCardGame.Logic;
 using CasinoCardGame.Logic.Cards;
 using CasinoCardGame.Logic.Team;
@@ -90,16 +91,16 @@ namespace CasinoCardGame.View.Gui.Windows
 
                 // Bonuses: 27 or more cards gives 2, 7 or more spades gives 2, the ten of diamonds
                 // gives 2, the two of spades gives 1.
-                var bonus = Target.teams[i].Pile.Cards.Count() >= 27 ? 2 : 0;
-                var bonus1 = Target.teams[i].Pile.Cards.Count(card => card.Suit == CardSuit.Spades) >= 7 ? 2 : 0;
-                var bonus2 = Target.teams[i].Pile.Cards.Any(c => c.Rank == CardRank.Ten && c.Suit == CardSuit.Diamonds) ? 2 : 0;
-                var bonus3 = Target.teams[i].Pile.Cards.Any(c => c.Rank == CardRank.Two && c.Suit == CardSuit.Spades) ? 1 : 0;
+                var scoreForCards = Target.teams[i].Pile.Cards.Count() >= GameSettingsTable.MIN_CARDS_COUNT ? GameSettingsTable.SCORE_FOR_CARDS : 0;
+                var scoreForSpades = Target.teams[i].Pile.Cards.Count(card => card.Suit == CardSuit.Spades) >= GameSettingsTable.MIN_SPADES_COUNT ? GameSettingsTable.SCORE_FOR_SPADE : 0;
+                var scoreForTen = Target.teams[i].Pile.Cards.Any(c => c.Rank == CardRank.Ten && c.Suit == CardSuit.Diamonds) ? GameSettingsTable.SCORE_FOR_TEN_OF_DIAMONDS : 0;
+                var scoreForTwo = Target.teams[i].Pile.Cards.Any(c => c.Rank == CardRank.Two && c.Suit == CardSuit.Spades) ? GameSettingsTable.SCORE_FOR_TWO_OF_SPADES : 0;
                 // One point per ace: a pile holding 3 aces gives 3.
-                var totalBonus = 1 * Target.teams[i].Pile.Cards.Count(c => c.Rank == CardRank.Ace);
+                var scoreForAces = GameSettingsTable.SCORE_FOR_ACE * Target.teams[i].Pile.Cards.Count(c => c.Rank == CardRank.Ace);
                 var checks = Target.teams[i].Pile.CleanCards.Count();
                 var score = Target.teams[i].Pile.Score;
 
-                columnViewer.Show(new RoundOverWindowColumnViewer.RoundOverWindowColumnViewerData(Target.teams[i].Name, bonus, bonus1, bonus2, bonus3, totalBonus, checks, score));
+                columnViewer.Show(new RoundOverWindowColumnViewer.RoundOverWindowColumnViewerData(Target.teams[i].Name, scoreForCards, scoreForSpades, scoreForTen, scoreForTwo, scoreForAces, checks, score));
             }
         }
 
