@@ -169,7 +169,7 @@ namespace CasinoCardGame.Logic
         {
             // The sticker sprite is re-encoded to PNG bytes and sent raw. This needs a readable
             // texture.
-            this.multiplayerGameMode.SendSticker(this.receiverId, (UDB.RuntimeInstance.GetRecord<StickersRecord>(stickerId)).Sprite.texture.EncodeToPNG());
+            this.multiplayerGameMode.SendSticker(this.receiverId, UDB.RuntimeInstance.GetRecord<StickersRecord>(stickerId).Sprite.texture.EncodeToPNG());
             if (this.stickersWindow != null)
             {
                 this.stickersWindow.Hide();
@@ -183,9 +183,8 @@ namespace CasinoCardGame.Logic
             if (!this.points.Any() && this.multiplayerGameMode != null)
             {
                 this.points.Add(this.playerViewer.ProfileId, this.playerViewer.StickerPoint);
-                foreach (GamePlayerProfileViewer b in this.oponentsViewers)
+                foreach (GamePlayerProfileViewer oponentViewer in this.oponentsViewers)
                 {
-                    GamePlayerProfileViewer oponentViewer = b;
                     // An opponent viewer is mapped only if its profile belongs to some team. The
                     // key check skips viewers that share a profile id.
                     if (this.gameMode.Teams.Any(t => t.Players.Any(p => p == oponentViewer.ProfileId)))

@@ -379,8 +379,6 @@ namespace CasinoCardGame.Logic.GameModes
                 return;
             }
 
-            var cards = player.Hand.Cards.ToList();
-            cards.Remove(player.Hand.SelectedCard);
             // The target of a multiple build is the heaviest piece among the selected card and the
             // cells.
             duplicateWeight = player.Hand.SelectedCard.Weight;

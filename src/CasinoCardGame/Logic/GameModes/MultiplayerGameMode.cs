@@ -653,7 +653,7 @@ namespace CasinoCardGame.Logic.GameModes
 
         void CheckCapture()
         {
-            var cells =
+            var multipleBuildCells =
                 table.SelectedCells.Where(selectedCell => selectedCell.MultipleBuild)
                     .ToList();
 
@@ -669,7 +669,7 @@ namespace CasinoCardGame.Logic.GameModes
                     cell => cell.Weight > player.Hand.SelectedCard.Weight) &&
                 !table.SelectedCells.Any(
                     cell => cell.SingleBuild && cell.ForbiddenPlayerId == player.Id) &&
-                !cells.Any(
+                !multipleBuildCells.Any(
                     cell => cell.Weight != player.Hand.SelectedCard.Weight) &&
                 !table.SelectedCells.Any(
                     cell =>
@@ -701,7 +701,7 @@ namespace CasinoCardGame.Logic.GameModes
                     // an unchanged count.
                     while (weights.Any())
                     {
-                        int c = weights.Count;
+                        int weightsCount = weights.Count;
                         foreach (var col in collections)
                         {
                             var copy = weights.ToList();
@@ -727,7 +727,7 @@ namespace CasinoCardGame.Logic.GameModes
                             }
                         }
 
-                        if (weights.Count == c)
+                        if (weights.Count == weightsCount)
                         {
                             break;
                         }
@@ -802,7 +802,7 @@ namespace CasinoCardGame.Logic.GameModes
 
                     while (weights.Any())
                     {
-                        int c = weights.Count;
+                        int weightsCount = weights.Count;
                         foreach (var col in collections)
                         {
                             var copy = weights.ToList();
@@ -826,7 +826,7 @@ namespace CasinoCardGame.Logic.GameModes
                             }
                         }
 
-                        if (weights.Count == c)
+                        if (weights.Count == weightsCount)
                         {
                             break;
                         }
@@ -880,9 +880,6 @@ namespace CasinoCardGame.Logic.GameModes
                 }
             }
 
-            var cards = player.Hand.Cards.ToList();
-            cards.Remove(player.Hand.SelectedCard);
-
             // The duplicate weight is the largest weight among the hand card and the chosen cells.
             // Every existing multiple build must already have this weight.
             duplicateWeight = player.Hand.SelectedCard.Weight;
@@ -921,7 +918,7 @@ namespace CasinoCardGame.Logic.GameModes
 
                 while (weights.Any())
                 {
-                    int c = weights.Count;
+                    int weightsCount = weights.Count;
                     foreach (var col in collections)
                     {
                         var copy = weights.ToList();
@@ -945,7 +942,7 @@ namespace CasinoCardGame.Logic.GameModes
                         }
                     }
 
-                    if (weights.Count == c)
+                    if (weights.Count == weightsCount)
                     {
                         break;
                     }

@@ -46,10 +46,10 @@ namespace CasinoCardGame.Logic.GameModes
         public PracticeGameMode(IEnumerable<IGamePlayerProfile> players)
         {
             this.players = players.ToList();
-            var pilesNone = new List<IPile>();
-            var playersIdsNone = new List<string>();
-            var pilesAll = new List<IPile>();
-            var playersIdsAll = new List<string>();
+            var firstTeamPiles = new List<IPile>();
+            var firstTeamPlayersIds = new List<string>();
+            var secondTeamPiles = new List<IPile>();
+            var secondTeamPlayersIds = new List<string>();
 
             for (int i = 0 ; i < this.players.Count ; ++ i)
             {
@@ -57,18 +57,18 @@ namespace CasinoCardGame.Logic.GameModes
                 // odd indexes team "2"; teammates therefore never move one after another.
                 if (i % 2 == 0)
                 {
-                    pilesNone.Add(this.players[i].Pile);
-                    playersIdsNone.Add(this.players[i].Id);
+                    firstTeamPiles.Add(this.players[i].Pile);
+                    firstTeamPlayersIds.Add(this.players[i].Id);
                 }
                 else
                 {
-                    pilesAll.Add(this.players[i].Pile);
-                    playersIdsAll.Add(this.players[i].Id);
+                    secondTeamPiles.Add(this.players[i].Pile);
+                    secondTeamPlayersIds.Add(this.players[i].Id);
                 }
             }
 
-            teams.Add(new Team.Team("1", playersIdsNone, pilesNone, new List<Texture2D>()));
-            teams.Add(new Team.Team("2", playersIdsAll, pilesAll, new List<Texture2D>()));
+            teams.Add(new Team.Team("1", firstTeamPlayersIds, firstTeamPiles, new List<Texture2D>()));
+            teams.Add(new Team.Team("2", secondTeamPlayersIds, secondTeamPiles, new List<Texture2D>()));
         }
 
         IEnumerable<ITeam> IGameMode.Teams => teams;
@@ -157,9 +157,9 @@ namespace CasinoCardGame.Logic.GameModes
                     team.Pile.TableCleaning(currentPlayer.Hand.SelectedCard);
                 }
 
-                foreach (var card1 in takeBackCards)
+                foreach (var takeBackCard in takeBackCards)
                 {
-                    currentPlayer.Pile.Add(card1);
+                    currentPlayer.Pile.Add(takeBackCard);
                 }
 
                 // Remembered so that cards still on the table at round end go to the last player
@@ -278,37 +278,37 @@ namespace CasinoCardGame.Logic.GameModes
                 return;
             }
 
-            var hold = 0;
+            var selectedWeights = 0;
 
             foreach (var selectedCell in table.SelectedCells)
             {
-                hold += selectedCell.Weight;
+                selectedWeights += selectedCell.Weight;
             }
 
             // The selected weights must sum to a multiple of the card weight, e.g. card 6 with
             // cells 2, 4 and 6 gives 12, which passes this test.
-            if (hold % currentPlayer.Hand.SelectedCard.Weight == 0)
+            if (selectedWeights % currentPlayer.Hand.SelectedCard.Weight == 0)
             {
                 List<List<int>> addendums =
                     Addendums.Find(currentPlayer.Hand.SelectedCard.Weight).ToList();
-                var holdList = table.SelectedCells.Select(c => c.Weight).ToList();
+                var weights = table.SelectedCells.Select(c => c.Weight).ToList();
                 // Greedy packing: each pass removes the first addendum from Addendums.Find that
                 // fits the remaining weights entirely, and stops once a pass removes nothing. The
                 // capture is legal only if every weight is used up; with 2, 4, 6 and card 6, this
                 // gives {2,4} then {6}.
-                while (holdList.Any())
+                while (weights.Any())
                 {
-                    var countL = holdList.Count;
+                    var weightsCount = weights.Count;
 
                     foreach (var addendum in addendums)
                     {
-                        var sC = holdList.ToList();
+                        var newWeights = weights.ToList();
 
-                        foreach (var v in addendum)
+                        foreach (var weight in addendum)
                         {
-                            if (sC.Contains(v))
+                            if (newWeights.Contains(weight))
                             {
-                                sC.Remove(v);
+                                newWeights.Remove(weight);
                             }
                             else
                             {
@@ -317,21 +317,21 @@ namespace CasinoCardGame.Logic.GameModes
                         }
 
                         // The addendum fitted only if all of its values were removed; a partial
-                        // match leaves sC longer than this.
-                        if (sC.Count == holdList.Count - addendum.Count)
+                        // match leaves newWeights longer than this.
+                        if (newWeights.Count == weights.Count - addendum.Count)
                         {
-                            holdList = sC;
+                            weights = newWeights;
                             break;
                         }
                     }
 
-                    if (holdList.Count == countL)
+                    if (weights.Count == weightsCount)
                     {
                         break;
                     }
                 }
 
-                if (!holdList.Any())
+                if (!weights.Any())
                 {
                     EventSender.SendEvent(CaptureAvailable, true);
                     return;
@@ -377,35 +377,35 @@ namespace CasinoCardGame.Logic.GameModes
 
             foreach (var card in handCardsList)
             {
-                var hold = 0;
+                var selectedWeights = 0;
 
                 foreach (var selectedCell in table.SelectedCells)
                 {
-                    hold += selectedCell.Weight;
+                    selectedWeights += selectedCell.Weight;
                 }
 
-                hold += currentPlayer.Hand.SelectedCard.Weight;
+                selectedWeights += currentPlayer.Hand.SelectedCard.Weight;
 
                 // The cells plus the played card must add up exactly to a held card, e.g. cell 3
                 // plus played 4 builds 7 when a 7 is held.
-                if (hold == card.Weight)
+                if (selectedWeights == card.Weight)
                 {
                     List<List<int>> addendums = Addendums.Find(card.Weight).ToList();
-                    var holdList = table.SelectedCells.Select(c => c.Weight).ToList();
-                    holdList.Add(currentPlayer.Hand.SelectedCard.Weight);
-                    while (holdList.Any())
+                    var weights = table.SelectedCells.Select(c => c.Weight).ToList();
+                    weights.Add(currentPlayer.Hand.SelectedCard.Weight);
+                    while (weights.Any())
                     {
-                        var countL = holdList.Count;
+                        var weightsCount = weights.Count;
 
                         foreach (var addendum in addendums)
                         {
-                            var sC = holdList.ToList();
+                            var newWeights = weights.ToList();
 
-                            foreach (var v in addendum)
+                            foreach (var weight in addendum)
                             {
-                                if (sC.Contains(v))
+                                if (newWeights.Contains(weight))
                                 {
-                                    sC.Remove(v);
+                                    newWeights.Remove(weight);
                                 }
                                 else
                                 {
@@ -413,20 +413,20 @@ namespace CasinoCardGame.Logic.GameModes
                                 }
                             }
 
-                            if (sC.Count == holdList.Count - addendum.Count)
+                            if (newWeights.Count == weights.Count - addendum.Count)
                             {
-                                holdList = sC;
+                                weights = newWeights;
                                 break;
                             }
                         }
 
-                        if (holdList.Count == countL)
+                        if (weights.Count == weightsCount)
                         {
                             break;
                         }
                     }
 
-                    if (!holdList.Any())
+                    if (!weights.Any())
                     {
                         // Saved so that Construct builds to the target found here; the first
                         // matching held card wins.
@@ -469,17 +469,14 @@ namespace CasinoCardGame.Logic.GameModes
                 }
             }
 
-            var handCardsList = currentPlayer.Hand.Cards.ToList();
-            handCardsList.Remove(currentPlayer.Hand.SelectedCard);
-
             // The double build weight is the largest of the played card and the selected cells,
             // e.g. played 5 with cells 3 and 2 gives 5.
             duplicateWeight = currentPlayer.Hand.SelectedCard.Weight;
-            var hold = 0;
+            var selectedWeights = 0;
 
             foreach (var selectedCell in table.SelectedCells)
             {
-                hold += selectedCell.Weight;
+                selectedWeights += selectedCell.Weight;
 
                 if (duplicateWeight < selectedCell.Weight)
                 {
@@ -487,7 +484,7 @@ namespace CasinoCardGame.Logic.GameModes
                 }
             }
 
-            hold += currentPlayer.Hand.SelectedCard.Weight;
+            selectedWeights += currentPlayer.Hand.SelectedCard.Weight;
 
             // An existing double build can only be joined at its own weight.
             if (table.SelectedCells.Any(cell => cell.MultipleBuild && !(cell.Weight == duplicateWeight)))
@@ -498,24 +495,24 @@ namespace CasinoCardGame.Logic.GameModes
 
             // The total has to be more than the build weight and an exact multiple of it, so that
             // at least two groups form; in the example, 5+3+2 = 10 makes two groups of 5.
-            if (hold > duplicateWeight && hold % duplicateWeight == 0)
+            if (selectedWeights > duplicateWeight && selectedWeights % duplicateWeight == 0)
             {
                 List<List<int>> addendums = Addendums.Find(duplicateWeight).ToList();
-                var holdList = table.SelectedCells.Select(c => c.Weight).ToList();
-                holdList.Add(currentPlayer.Hand.SelectedCard.Weight);
-                while (holdList.Any())
+                var weights = table.SelectedCells.Select(c => c.Weight).ToList();
+                weights.Add(currentPlayer.Hand.SelectedCard.Weight);
+                while (weights.Any())
                 {
-                    var countL = holdList.Count;
+                    var weightsCount = weights.Count;
 
                     foreach (var addendum in addendums)
                     {
-                        var sC = holdList.ToList();
+                        var newWeights = weights.ToList();
 
-                        foreach (var v in addendum)
+                        foreach (var weight in addendum)
                         {
-                            if (sC.Contains(v))
+                            if (newWeights.Contains(weight))
                             {
-                                sC.Remove(v);
+                                newWeights.Remove(weight);
                             }
                             else
                             {
@@ -523,20 +520,20 @@ namespace CasinoCardGame.Logic.GameModes
                             }
                         }
 
-                        if (sC.Count == holdList.Count - addendum.Count)
+                        if (newWeights.Count == weights.Count - addendum.Count)
                         {
-                            holdList = sC;
+                            weights = newWeights;
                             break;
                         }
                     }
 
-                    if (holdList.Count == countL)
+                    if (weights.Count == weightsCount)
                     {
                         break;
                     }
                 }
 
-                if (!holdList.Any())
+                if (!weights.Any())
                 {
                     EventSender.SendEvent(DuplicateAvailable, true);
                     return;

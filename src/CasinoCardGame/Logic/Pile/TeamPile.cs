@@ -92,12 +92,11 @@ namespace CasinoCardGame.Logic.Pile
         {
             foreach (var pile in playersPiles)
             {
-                foreach (var _card in pile.Cards)
+                foreach (var pileCard in pile.Cards)
                 {
-                    var c = _card;
                     // Records the given card once, on the first point card found in any member
                     // pile; if no member holds one, nothing is recorded.
-                    if (GameSettingsTable.CardsWithPoints.Any(cp => cp == c.Parameters))
+                    if (GameSettingsTable.CardsWithPoints.Any(cp => cp == pileCard.Parameters))
                     {
                         cleanCards.Add(card);
                         return;
@@ -138,19 +137,19 @@ namespace CasinoCardGame.Logic.Pile
                 cards.AddRange(pile.Cards);
             }
 
-            var all = cards.Count;
+            var cardsCount = cards.Count;
 
             // The 27-cards bonus of 2 is given once per round, as the spades one is.
-            if (all.Equals(GameSettingsTable.MIN_CARDS_COUNT) && !cardsMajority)
+            if (cardsCount.Equals(GameSettingsTable.MIN_CARDS_COUNT) && !cardsMajority)
             {
                 cardsMajority = true;
                 this.score += GameSettingsTable.SCORE_FOR_CARDS;
             }
 
-            var spades = cards.Count(card => card.Suit.Equals(CardSuit.Spades));
+            var spadesCount = cards.Count(card => card.Suit.Equals(CardSuit.Spades));
 
             // The 7-spades bonus of 2 is given once per round; RoundOver resets the flag.
-            if (spades.Equals(GameSettingsTable.MIN_SPADES_COUNT) && !this.spades)
+            if (spadesCount.Equals(GameSettingsTable.MIN_SPADES_COUNT) && !this.spades)
             {
                 this.spades = true;
                 this.score += GameSettingsTable.SCORE_FOR_SPADE;

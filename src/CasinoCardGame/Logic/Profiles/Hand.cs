@@ -124,7 +124,7 @@ namespace CasinoCardGame.Logic.Profiles
             else if (card == selectedCard)
             {
                 selectedCard = null;
-                EventSender.SendEvent(CardChosen, (ICard)null);
+                EventSender.SendEvent(CardChosen, null);
             }
         }
     }
