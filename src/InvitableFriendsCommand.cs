@@ -27,8 +27,8 @@ public class InvitableFriendsCommand : BaseServerCommand {
             lastUrl = "me/invitable_friends";
 
         FB.API(lastUrl, HttpMethod.GET, result => {
-            JSONNode i = Json.Parse(result.Text);
-            JSONArray arr = i["data"].AsArray;
+            JSONNode page = Json.Parse(result.Text);
+            JSONArray arr = page["data"].AsArray;
             foreach(JSONNode t in arr) {
                 users.Add(t);
             }
@@ -37,11 +37,11 @@ public class InvitableFriendsCommand : BaseServerCommand {
             // is still running.
             Container.Get<FacebookFriendsManager>().InvitableFriendsJSON = users;
 
-            if(i["paging"]["next"].Value != string.Empty) {
+            if(page["paging"]["next"].Value != string.Empty) {
                 // Strips the host and version prefix so the next-page URL can be passed to FB.API
                 // as a relative path.
                 string pattern = @"https://graph.facebook.com/v[0-9].[0-9]/";
-                this.lastUrl = Regex.Replace(i["paging"]["next"].Value, pattern, string.Empty);
+                this.lastUrl = Regex.Replace(page["paging"]["next"].Value, pattern, string.Empty);
                 InvitablesUsers(usersResult);
             } else {
                 usersResult(users);

@@ -22,7 +22,7 @@ public class ReceiveInviteFriends {
 
         var sq = SequenceCommands.Execute(commands);
         // Fires after each command that succeeds, not only at the end of the queue.
-        sq.CommandProcessed = code => {
+        sq.CommandProcessed = commandNumber => {
             Debug.Log("processed");
             onComplete();
         };

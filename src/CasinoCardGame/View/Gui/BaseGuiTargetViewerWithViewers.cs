@@ -38,7 +38,7 @@ namespace CasinoCardGame.View.Gui {
                 return;
             }
             for (int i = 0; i < count; i++) {
-                TViewerPrefab viewer = (TViewerPrefab)Instantiate(viewerPrefab);
+                TViewerPrefab viewer = Instantiate(viewerPrefab);
                 // Parenting must come first so the following reset applies to the local transform
                 // under the grid.
                 viewer.transform.SetParent(grid.transform);

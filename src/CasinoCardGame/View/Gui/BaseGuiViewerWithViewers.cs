@@ -36,7 +36,7 @@ namespace CasinoCardGame.View.Gui {
                 return;
             }
             for (int i = 0; i < count; i++) {
-                TViewerPrefab viewer = (TViewerPrefab)Instantiate(viewerPrefab);
+                TViewerPrefab viewer = Instantiate(viewerPrefab);
                 // Parent before resetting so the local position and scale are relative to the
                 // grid.
                 viewer.transform.SetParent(grid.transform);

@@ -37,20 +37,20 @@ namespace CasinoCardGame.View.Gui.Viewers
                 // count keep whatever they showed before.
                 for (int i = 0; i < Target.Players.Count(); i++)
                 {
-                    Image curentImage = players.ElementAtOrDefault(i);
-                    if (curentImage != null)
+                    Image currentImage = players.ElementAtOrDefault(i);
+                    if (currentImage != null)
                     {
-                        curentImage.enabled = true;
+                        currentImage.enabled = true;
                         if (Target.Icons.ElementAtOrDefault(i) != null)
                         {
                             // A new sprite is built from the player's texture on every Show,
                             // pivoted at its centre.
-                            curentImage.sprite = Sprite.Create(Target.Icons.ElementAtOrDefault(i), new Rect(0f, 0f, Target.Icons.ElementAtOrDefault(i).width, Target.Icons.ElementAtOrDefault(i).height), new Vector2(0.5f, 0.5f));
+                            currentImage.sprite = Sprite.Create(Target.Icons.ElementAtOrDefault(i), new Rect(0f, 0f, Target.Icons.ElementAtOrDefault(i).width, Target.Icons.ElementAtOrDefault(i).height), new Vector2(0.5f, 0.5f));
                         }
                         else
                         {
-                            curentImage.enabled = true;
-                            curentImage.sprite = guestIcon;
+                            currentImage.enabled = true;
+                            currentImage.sprite = guestIcon;
                         }
                     }
                 }

@@ -93,7 +93,7 @@ namespace CasinoCardGame.View.Gui.Windows
             // Toggles the open button from its current active state rather than setting it
             // outright, so open and close calls must alternate to keep it in step.
             if (openButton != null)
-                openButton.gameObject.gameObject.SetActive(!openButton.isActiveAndEnabled);
+                openButton.gameObject.SetActive(!openButton.isActiveAndEnabled);
 
             StartCoroutine(Move(true));
         }
@@ -103,7 +103,7 @@ namespace CasinoCardGame.View.Gui.Windows
             StopAllCoroutines();
 
             if (openButton != null)
-                openButton.gameObject.gameObject.SetActive(!openButton.isActiveAndEnabled);
+                openButton.gameObject.SetActive(!openButton.isActiveAndEnabled);
 
             StartCoroutine(Move(false));
         }

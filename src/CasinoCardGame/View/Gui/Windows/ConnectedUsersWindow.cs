@@ -161,17 +161,17 @@ namespace CasinoCardGame.View.Gui.Windows
             if (userProfile == null)
                 return;
 
-            userProfile.gameObject.SetActive(true);
+            userProfile.SetActive(true);
 
             if (iconBytes != null && iconBytes.Any())
             {
                 // LoadImage resizes the texture to the image's real size, so 512x512 is only the
                 // initial size.
-                Texture2D ppc = new Texture2D(512, 512, TextureFormat.RGB24, false);
-                ppc.LoadImage(iconBytes);
+                Texture2D icon = new Texture2D(512, 512, TextureFormat.RGB24, false);
+                icon.LoadImage(iconBytes);
 
                 // The pivot is a Vector3.one, giving the top-right corner as the pivot.
-                Sprite sprite = Sprite.Create(ppc, new Rect(0f, 0f, ppc.width, ppc.height), Vector3.one);
+                Sprite sprite = Sprite.Create(icon, new Rect(0f, 0f, icon.width, icon.height), Vector3.one);
                 if (sprite != null)
                     userProfile.GetComponentInChildren<Image>().sprite = sprite;
             }
@@ -198,14 +198,14 @@ namespace CasinoCardGame.View.Gui.Windows
             if (userProfile == null)
                 return;
 
-            userProfile.gameObject.SetActive(true);
+            userProfile.SetActive(true);
 
             if (iconBytes != null && iconBytes.Any())
             {
-                Texture2D ppc = new Texture2D(512, 512, TextureFormat.RGB24, false);
-                ppc.LoadImage(iconBytes);
+                Texture2D icon = new Texture2D(512, 512, TextureFormat.RGB24, false);
+                icon.LoadImage(iconBytes);
 
-                Sprite sprite = Sprite.Create(ppc, new Rect(0f, 0f, ppc.width, ppc.height), Vector3.one);
+                Sprite sprite = Sprite.Create(icon, new Rect(0f, 0f, icon.width, icon.height), Vector3.one);
                 if (sprite != null)
                     userProfile.GetComponentInChildren<Image>().sprite = sprite;
             }
@@ -269,7 +269,7 @@ namespace CasinoCardGame.View.Gui.Windows
                     }
                 }
 
-                IFacebookPlatform facebbok = new FacebookPlatform();
+                IFacebookPlatform facebook = new FacebookPlatform();
                 for (int i = 0; i < checkList.Count; i++)
                 {
                     string k = checkList[i];
@@ -280,7 +280,7 @@ namespace CasinoCardGame.View.Gui.Windows
 
                 if (checkList.Any())
                 {
-                    facebbok.SendInvite(new FacebookInvitationData("Join the game", checkList.ToArray(), null, null, null, "data", "Invite to game"), (IEnumerable<double> res) =>
+                    facebook.SendInvite(new FacebookInvitationData("Join the game", checkList.ToArray(), null, null, null, "data", "Invite to game"), (IEnumerable<double> res) =>
                     {
                         Debug.LogError("success");
                     }, null);
