@@ -10,7 +10,7 @@ namespace Host
     /// Starts the game and reads one command a line from standard input, running one virtual
     /// second of frames after each command that acts:
     ///   look | click PATH | type PATH TEXT | key NAME | gui LABEL | wait SECONDS | quit
-    ///   server [ROOM TYPE ARG...]  (plays the stand-in server's part; see Server below)
+    ///   server [ROOM TYPE ARG...]  (plays the stand-in server's part; see ShowServer below)
     /// End of input quits, as does the game's own Application.Quit.
     /// </summary>
     public static class Program
@@ -101,7 +101,7 @@ namespace Host
 
         /// <summary>
         /// `server` alone: the stand-in server's open rooms, then what the game sent since the
-        /// last look, so a person can answer in the server's place.
+        /// last `server`, so a person can answer in the server's place.
         /// </summary>
         private static void ShowServer()
         {

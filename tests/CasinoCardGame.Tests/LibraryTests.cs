@@ -19,7 +19,7 @@ using Xunit;
 namespace CasinoCardGame.Tests
 {
     /// <summary>
-    /// The first commit's library calls no screen reaches: partitions, the multiplayer serializer,
+    /// The library calls that no screen reaches: partitions, the multiplayer serializer,
     /// analytics, loaders, random names and the test deck.
     /// </summary>
     public sealed class LibraryTests : GameTest
